@@ -1,0 +1,200 @@
+// The example's scene builder: the six vehicles in a parking row, with their items and work UIs.
+using UnityEngine;
+using System.Collections.Generic;
+
+public static partial class SceneBuilder
+{
+    static void BuildVehicles(Transform ui, Transform vehiclePanel, GameObject driveUI)
+    {
+        BuildFlatbed(ui, vehiclePanel, driveUI);
+        BuildForklift(ui, vehiclePanel, driveUI);
+        BuildPlatform(ui, vehiclePanel, driveUI);
+        BuildFlusher(ui, vehiclePanel, driveUI);
+        BuildGarbage(ui, vehiclePanel, driveUI);
+        BuildRoadCleaner(vehiclePanel, driveUI);
+    }
+
+    static void BuildFlatbed(Transform ui, Transform vehiclePanel, GameObject driveUI)
+    {
+        GameObject workUI = WorkUI(ui, "FlatbedUI");
+        ActionButton<FlatbedAction>(workUI.transform, "FlatbedButton");
+
+        Flatbed flatbed = NewVehicle<Flatbed>(VehicleType.Flatbed, 0, 3500, 0.45f, 3.6f, 1.9f, vehiclePanel, driveUI, workUI);
+        Transform t = flatbed.transform;
+        Box(t, "Body", new Vector3(0, 0.9f, 0), new Vector3(2.2f, 0.6f, 6.4f), false);
+        Box(t, "Cab", new Vector3(0, 1.9f, 2.3f), new Vector3(2.2f, 1.4f, 1.8f), false);
+        Box(t, "Left", new Vector3(-1.1f, 2.4f, -0.9f), new Vector3(0.05f, 1.2f, 4.6f), false).center = new Vector3(0, -0.6f, 0);
+        Box(t, "Right", new Vector3(1.1f, 2.4f, -0.9f), new Vector3(0.05f, 1.2f, 4.6f), false).center = new Vector3(0, -0.6f, 0);
+        Box(t, "Rear", new Vector3(0, 2.4f, -3.2f), new Vector3(2.2f, 1.2f, 0.05f), false).center = new Vector3(0, -0.6f, 0);
+        Box(t, "CargoTrigger", new Vector3(0, 1.8f, -0.9f), new Vector3(2.1f, 1.2f, 4.5f), true).gameObject.AddComponent<FlatbedCargoTrigger>().flatbed = flatbed;
+    }
+
+    static void BuildForklift(Transform ui, Transform vehiclePanel, GameObject driveUI)
+    {
+        GameObject workUI = WorkUI(ui, "ForkliftUI");
+        Slider(workUI.transform, "LiftSlider").AddComponent<ForkliftActionMove>();
+        GameObject snapUI = Child(workUI.transform, "SnapUI", Vector3.zero);
+        AddSprite(snapUI.transform, "Snap1", "Snap1");
+        AddSprite(snapUI.transform, "Snap2", "Snap2").gameObject.SetActive(false);
+        ActionButton<ForkliftActionSnap>(snapUI.transform, "SnapButton");
+        snapUI.SetActive(false);
+
+        Forklift forklift = NewVehicle<Forklift>(VehicleType.Forklift, 6, 3000, 0.35f, 1.6f, 1.0f, vehiclePanel, driveUI, workUI);
+        forklift.uiSnap = snapUI;
+        forklift.soundLiftClip = Clip("Forklift-Lift", 1);
+        forklift.GetComponent<Vehicle>().vehicleMaxSpeed = 20;
+        Transform t = forklift.transform;
+        Box(t, "BodyCollider-1", new Vector3(0, 0.7f, -0.3f), new Vector3(1.2f, 0.8f, 2.2f), false);
+        Box(t, "BodyCollider-2", new Vector3(0, 1.7f, -0.2f), new Vector3(1.1f, 1.2f, 1.2f), false);
+
+        Transform tilt = Child(t, "Tilt", new Vector3(0, 0, 0.95f)).transform;
+        BoxCollider forks = Box(tilt, "Lift-1", new Vector3(0, 0.1f, 0.1f), new Vector3(0.8f, 0.05f, 1.1f), false);
+        forks.center = new Vector3(0, 0.025f, 0.6f);
+        Child(tilt, "Lift-2", new Vector3(0, 0, 0.05f));
+        Child(tilt, "Lift-3", Vector3.zero);
+        Transform lift = forks.transform;
+        Box(lift, "CargoTrigger", new Vector3(0, 0.3f, 0.6f), new Vector3(0.9f, 0.5f, 1.1f), true).gameObject.AddComponent<ForkliftCargoTrigger>().forklift = forklift;
+        Box(lift, "ForkTrigger", new Vector3(0, -0.03f, 0.6f), new Vector3(0.8f, 0.04f, 1.1f), true).gameObject.AddComponent<ForkliftTrigger>().forklift = forklift;
+        Child(lift, "SnapTarget", new Vector3(0, 0.05f, 0.6f));
+    }
+
+    static void BuildPlatform(Transform ui, Transform vehiclePanel, GameObject driveUI)
+    {
+        GameObject workUI = WorkUI(ui, "PlatformUI");
+        Slider(workUI.transform, "OutRigSlider").AddComponent<OutRigAction>();
+
+        Platform platform = NewVehicle<Platform>(VehicleType.Platform, 12, 5000, 0.45f, 3.8f, 1.9f, vehiclePanel, driveUI, workUI);
+        Box(platform.transform, "Body", new Vector3(0, 1.3f, 0), new Vector3(2.3f, 1.4f, 7.0f), false);
+    }
+
+    static void BuildFlusher(Transform ui, Transform vehiclePanel, GameObject driveUI)
+    {
+        GameObject workUI = WorkUI(ui, "FlusherUI");
+        GameObject crossSlider = CrossSlider(workUI.transform, "CrossSlider");
+        crossSlider.AddComponent<FlusherAction>();
+        GameObject tubeSlider = Slider(workUI.transform, "TubeSlider");
+        tubeSlider.AddComponent<FlusherAction>();
+
+        Flusher flusher = NewVehicle<Flusher>(VehicleType.Flusher, 18, 6000, 0.45f, 4.0f, 2.0f, vehiclePanel, driveUI, workUI);
+        flusher.uiTurnAndMove = crossSlider;
+        flusher.uiTube = tubeSlider;
+        flusher.soundTubeClip = Clip("Flusher-Tube", 1);
+        flusher.soundFlusherClip = Clip("Flusher-Flusher", 1);
+        flusher.soundCleanClip = Clip("Flusher-Clean", 1);
+        Transform t = flusher.transform;
+        Box(t, "Collision", new Vector3(0, 1.7f, 0), new Vector3(2.4f, 2.2f, 7.4f), false);
+
+        VehicleCamera tubeCamera = Child(t, "CameraTarget", new Vector3(0, 0, -4.0f)).AddComponent<VehicleCamera>();
+        tubeCamera.distance = 6;
+        tubeCamera.height = 4;
+        tubeCamera.lookAtHeight = 0.5f;
+
+        GameObject cap = Child(t, "Cap", new Vector3(0, 1.6f, -4.0f));
+        cap.transform.localEulerAngles = new Vector3(-90, 0, 0);
+        Transform attachment = Child(cap.transform, "Cap-Attachment", Vector3.zero).transform;
+        Transform tubeStart = Child(attachment, "TubeStart", Vector3.zero).transform;
+        Transform tube1 = Child(tubeStart, "Tube1", Vector3.zero).transform;
+        Transform tube2 = Child(tube1, "Tube2", Vector3.zero).transform;
+        Box(tube2, "TubeEnd", new Vector3(0, 0, -0.3f), new Vector3(0.2f, 0.2f, 0.3f), false).gameObject.AddComponent<FlusherTube>().flusher = flusher;
+    }
+
+    static void BuildGarbage(Transform ui, Transform vehiclePanel, GameObject driveUI)
+    {
+        GameObject workUI = WorkUI(ui, "GarbageUI");
+        GameObject leftButton = ActionButton<GarbageLeftAction>(workUI.transform, "LeftButton");
+        GameObject rightButton = ActionButton<GarbageRightAction>(workUI.transform, "RightButton");
+
+        Garbage garbage = NewVehicle<Garbage>(VehicleType.Garbage, 24, 6500, 0.45f, 4.2f, 2.0f, vehiclePanel, driveUI, workUI);
+        garbage.uiLeftButton = leftButton;
+        garbage.uiRightButton = rightButton;
+        garbage.soundGarbageClip = Clip("Garbage-Garbage", 1);
+        garbage.soundTiltClip = Clip("Garbage-Tilt", 1);
+        Transform t = garbage.transform;
+        Box(t, "Body", new Vector3(0, 1.9f, 0.2f), new Vector3(2.5f, 2.6f, 7.2f), false);
+        GarbageArm(t, "L", -0.7f);
+        GarbageArm(t, "R", 0.7f);
+    }
+
+    static void GarbageArm(Transform t, string side, float x)
+    {
+        GameObject turn = Child(t, "Turn." + side, new Vector3(x, 1.2f, -3.6f));
+        GameObject mount = Child(turn.transform, "Mount." + side, new Vector3(0, -0.8f, -0.6f));
+        Child(mount.transform, "Mount", Vector3.zero);
+    }
+
+    static void BuildRoadCleaner(Transform vehiclePanel, GameObject driveUI)
+    {
+        RoadCleaner cleaner = NewVehicle<RoadCleaner>(VehicleType.RoadCleaner, 30, 3500, 0.4f, 2.4f, 1.4f, vehiclePanel, driveUI, null);
+        Transform t = cleaner.transform;
+        Box(t, "Body", new Vector3(0, 1.4f, 0), new Vector3(1.7f, 1.8f, 4.6f), false);
+        cleaner.brushLeft = Child(t, "BrushLeft", new Vector3(-0.7f, 0.05f, 2.5f)).transform;
+        cleaner.brushRight = Child(t, "BrushRight", new Vector3(0.7f, 0.05f, 2.5f)).transform;
+    }
+
+    static T NewVehicle<T>(VehicleType type, float x, float mass, float radius, float wheelBase, float track,
+        Transform vehiclePanel, GameObject driveUI, GameObject workUI) where T : GameVehicle
+    {
+        string name = type.ToString();
+        GameObject root = new GameObject(name);
+        root.tag = "Vehicle";
+        root.layer = 2;
+        root.transform.position = new Vector3(x, 0, 0);
+        root.AddComponent<Rigidbody>().mass = mass;
+
+        Transform t = root.transform;
+        float stiffness = Mathf.Max(80000, mass * 20);
+        float wheelTop = radius + 0.3f - mass * 9.81f / 4 / stiffness;
+        Child(t, "COM", new Vector3(0, radius + 0.45f, 0));
+        AddWheel(t, "Wheel-FL", new Vector3(-track / 2, wheelTop, wheelBase / 2), radius);
+        AddWheel(t, "Wheel-FR", new Vector3(track / 2, wheelTop, wheelBase / 2), radius);
+        AddWheel(t, "Wheel-RL", new Vector3(-track / 2, wheelTop, -wheelBase / 2), radius);
+        AddWheel(t, "Wheel-RR", new Vector3(track / 2, wheelTop, -wheelBase / 2), radius);
+
+        Vehicle vehicle = root.AddComponent<Vehicle>();
+        vehicle.frontAxle = NewAxle(stiffness, 33, false, 0);
+        vehicle.rearAxle = NewAxle(stiffness, 0, true, 3000);
+        vehicle.soundStartClip = Clip(name + "-Start", 1.5f);
+        vehicle.soundRpmClip = Clip(name + "-Rpm", 1);
+        vehicle.soundTrottleClip = Clip(name + "-Throttle", 1);
+        vehicle.soundReverseClip = Clip(name + "-Reverse", 1);
+
+        VehicleUI vehicleUI = root.AddComponent<VehicleUI>();
+        vehicleUI.driveUI = driveUI;
+        vehicleUI.workUI = workUI;
+        root.AddComponent<VehicleCamera>().distance = wheelBase + 4;
+
+        T gameVehicle = root.AddComponent<T>();
+        gameVehicle.vehicleType = type;
+        gameVehicle.vehicleItem = AddVehicleItem(vehiclePanel, name + "Item", type, name + "-Icon");
+        gameVehicle.cameras = new List<GameObject>();
+        return gameVehicle;
+    }
+
+    static void AddWheel(Transform t, string name, Vector3 top, float radius)
+    {
+        Wheel wheel = Child(t, name, top).AddComponent<Wheel>();
+        wheel.radius = radius;
+        wheel.mass = 80;
+    }
+
+    static Axle NewAxle(float stiffness, float maxSteeringAngle, bool powered, float handbrake)
+    {
+        Axle axle = new Axle();
+        axle.suspensionTravel = 0.3f;
+        axle.suspensionStiffness = stiffness;
+        axle.suspensionBumpRate = stiffness / 10;
+        axle.suspensionReboundRate = stiffness / 10;
+        axle.maxSteeringAngle = maxSteeringAngle;
+        axle.powered = powered;
+        axle.brakeFrictionTorque = 3000;
+        axle.handbrakeFrictionTorque = handbrake;
+        return axle;
+    }
+
+    static GameObject ActionButton<T>(Transform parent, string name) where T : MonoBehaviour
+    {
+        GameObject button = AddSprite(parent, name, name).gameObject;
+        button.AddComponent<T>();
+        return button;
+    }
+}
