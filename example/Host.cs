@@ -172,7 +172,8 @@ public class Host
             foreach (Transform child in ui.transform)
             {
                 if (!child.gameObject.activeInHierarchy) continue;
-                sb.AppendLine("[" + child.name + "]");
+                UILabel label = child.GetComponent<UILabel>();
+                sb.AppendLine("[" + child.name + "]" + (label != null ? " " + label.text : ""));
                 ShowContents(child, child, sb);
             }
         }

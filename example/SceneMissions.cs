@@ -6,7 +6,9 @@ public static partial class SceneBuilder
 {
     static Mission[] BuildMissions()
     {
-        return new Mission[] { BuildMission1() };
+        List<Mission> missions = new List<Mission> { BuildMission1(), BuildMission2(), BuildMission3(), BuildMission4(), BuildMission5(), BuildMission6() };
+        missions.RemoveAll(mission => mission == null);
+        return missions.ToArray();
     }
 
     static Mission BuildMission1()

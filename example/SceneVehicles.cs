@@ -27,6 +27,8 @@ public static partial class SceneBuilder
         Box(t, "Right", new Vector3(1.1f, 2.4f, -0.9f), new Vector3(0.05f, 1.2f, 4.6f), false).center = new Vector3(0, -0.6f, 0);
         Box(t, "Rear", new Vector3(0, 2.4f, -3.2f), new Vector3(2.2f, 1.2f, 0.05f), false).center = new Vector3(0, -0.6f, 0);
         Box(t, "CargoTrigger", new Vector3(0, 1.8f, -0.9f), new Vector3(2.1f, 1.2f, 4.5f), true).gameObject.AddComponent<FlatbedCargoTrigger>().flatbed = flatbed;
+        flatbed.cameras.Add(CameraTarget(t, "Camera-Bed", new Vector3(0, 2.0f, -1.0f), 3.0f, 4.0f));
+        flatbed.cameras.Add(CameraTarget(t, "Camera-Side", new Vector3(0, 1.0f, 2.0f), 8.0f, 1.5f));
     }
 
     static void BuildForklift(Transform ui, Transform vehiclePanel, GameObject driveUI)
@@ -131,6 +133,16 @@ public static partial class SceneBuilder
         cleaner.brushRight = Child(t, "BrushRight", new Vector3(0.7f, 0.05f, 2.5f)).transform;
     }
 
+    static GameObject CameraTarget(Transform t, string name, Vector3 position, float distance, float height)
+    {
+        GameObject target = Child(t, name, position);
+        VehicleCamera vehicleCamera = target.AddComponent<VehicleCamera>();
+        vehicleCamera.distance = distance;
+        vehicleCamera.height = height;
+        vehicleCamera.lookAtHeight = 0.5f;
+        return target;
+    }
+
     static T NewVehicle<T>(VehicleType type, float x, float mass, float radius, float wheelBase, float track,
         Transform vehiclePanel, GameObject driveUI, GameObject workUI) where T : GameVehicle
     {
@@ -151,6 +163,8 @@ public static partial class SceneBuilder
         AddWheel(t, "Wheel-RR", new Vector3(track / 2, wheelTop, -wheelBase / 2), radius);
 
         Vehicle vehicle = root.AddComponent<Vehicle>();
+        vehicle.gearRatios = new float[] { -4.0f, 0.0f, 4.0f, 2.5f, 1.6f, 1.1f };
+        vehicle.finalDriveRatio = 4.0f;
         vehicle.frontAxle = NewAxle(stiffness, 33, false, 0);
         vehicle.rearAxle = NewAxle(stiffness, 0, true, 3000);
         vehicle.soundStartClip = Clip(name + "-Start", 1.5f);

@@ -78,6 +78,9 @@ public class Wheel : MonoBehaviour
 
 		// drivetrain locking between the powered wheels
 		angularVelocity += lockingTorqueImpulse / inertia;
+		// A powered wheel only reports its impulses: the Vehicle's drivetrain turns them into its
+		// spin on the next step, with the inertia of the whole drivetrain.
+		float spin = angularVelocity;
 
 		// brakes and rolling friction hold the wheel up to their torque
 		float frictionTorque = brakeInput * brakeFrictionTorque + handbrakeInput * handbrakeFrictionTorque;
@@ -90,6 +93,7 @@ public class Wheel : MonoBehaviour
 			normalForce = 0.0f;
 			slipRatio = forwardSlip = sidewaysSlip = sidewaysVelocity = 0.0f;
 			wheelImpulse = Brake(frictionTorque, inertia, dt);
+			if (isPowered) angularVelocity = spin;
 			return;
 		}
 		frictionTorque += rollingFrictionCoefficient * normalForce * radius;
@@ -145,6 +149,7 @@ public class Wheel : MonoBehaviour
 		sidewaysSlip = idealSlipAngle != 0.0f ? slipAngle / idealSlipAngle : 0.0f;
 
 		body.AddForceAtPosition(forward * longitudinalForce + right * lateralForce, point);
+		if (isPowered) angularVelocity = spin;
 	}
 
 	/// <summary>

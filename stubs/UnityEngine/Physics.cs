@@ -249,6 +249,8 @@ namespace UnityEngine
 
         public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
 
+        static bool Live(Collider c) { return c.enabled && !c.destroyed && c.gameObject.activeInHierarchy; }
+
         static List<BoxCollider> LiveColliders()
         {
             List<BoxCollider> list = new List<BoxCollider>();
@@ -395,6 +397,8 @@ namespace UnityEngine
 
         static void Send(Pair p, string phase, Box boxA, Box boxB, Vector3 axis)
         {
+            // a message of this step may have disabled or deactivated a collider of the pair
+            if (!Live(p.a) || !Live(p.b)) return;
             if (p.trigger)
             {
                 Deliver(p.a, "OnTrigger" + phase, p.b);
