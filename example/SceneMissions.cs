@@ -20,7 +20,7 @@ public static partial class SceneBuilder
         Vector3 start = new Vector3(-30, 0, 0);
         drive.flatbedTransform = Child(drive.transform, "FlatbedStart", start).transform;
         DriveTaskTrigger checkpoint1 = Checkpoint(drive.transform, "Checkpoint-1", start + new Vector3(0, 1.5f, 30), new Vector3(6, 3, 4), false, "Mission1.Drive.Checkpoint.1");
-        DriveTaskTrigger checkpoint2 = Checkpoint(drive.transform, "Checkpoint-2", start + new Vector3(0, 1.5f, 60), new Vector3(6, 3, 10), true, "Mission1.Drive.Checkpoint.2");
+        DriveTaskTrigger checkpoint2 = Checkpoint(drive.transform, "Checkpoint-2", start + new Vector3(0, 1.5f, 60), new Vector3(6, 3, 14), true, "Mission1.Drive.Checkpoint.2");
         drive.driveTriggers = new List<DriveTaskTrigger> { checkpoint1, checkpoint2 };
         drive.mapPoint1 = checkpoint1.transform;
         mission.tasks.Add(drive);

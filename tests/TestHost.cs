@@ -29,9 +29,29 @@ public class TestHost : Host, IDisposable
 
     public T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
 
+    /// <summary>
+    /// Drives the vehicle ahead with the given throttle, then pulls the slider back to the handbrake
+    /// so that it comes to rest about at distance metres ahead of where it started.
+    /// </summary>
+    public void DriveAhead(string vehicle, float distance, float throttle = 1.0f)
+    {
+        Transform body = Find(vehicle).transform;
+        Vehicle v = body.GetComponent<Vehicle>();
+        Vector3 target = body.position + body.forward * distance;
+        Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "slide DriveSlider {0}", throttle));
+        for (int i = 0; i < 1200; i++)
+        {
+            float speed = v.velocity / 3.6f;
+            if (Vector3.Dot(target - body.position, body.forward) <= speed * speed / 7.0f) break;
+            Execute("wait 0.05");
+        }
+        Execute("slide DriveSlider 0");
+        Execute("wait 3");
+    }
+
     public void Dispose()
     {
-        Assert.Empty(Engine.Errors);
+        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
         Engine.Reset();
         if (File.Exists(prefsPath)) File.Delete(prefsPath);
     }

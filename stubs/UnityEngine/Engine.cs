@@ -341,25 +341,23 @@ namespace UnityEngine
         /// <summary>Calls the method; false when the script has none. Exceptions are reported, not thrown.</summary>
         public static bool Call(MonoBehaviour mb, string name, object value)
         {
-            object[] args;
-            MethodInfo m = Pick(mb, name, value, out args);
-            if (m == null) return false;
-            try
-            {
-                m.Invoke(mb, args);
-            }
-            catch (Exception e)
-            {
-                Engine.Report(e);
-            }
-            return true;
+            bool found;
+            Run(mb, name, value, out found);
+            return found;
         }
 
         /// <summary>Calls the method and returns its result (for coroutines started by name).</summary>
         public static object Invoke(MonoBehaviour mb, string name, object value)
         {
+            bool found;
+            return Run(mb, name, value, out found);
+        }
+
+        static object Run(MonoBehaviour mb, string name, object value, out bool found)
+        {
             object[] args;
             MethodInfo m = Pick(mb, name, value, out args);
+            found = m != null;
             if (m == null) return null;
             try
             {
