@@ -23,9 +23,10 @@ public static partial class SceneBuilder
         Transform t = flatbed.transform;
         Box(t, "Body", new Vector3(0, 0.9f, 0), new Vector3(2.2f, 0.6f, 6.4f), false);
         Box(t, "Cab", new Vector3(0, 1.9f, 2.3f), new Vector3(2.2f, 1.4f, 1.8f), false);
-        Box(t, "Left", new Vector3(-1.1f, 2.4f, -0.9f), new Vector3(0.05f, 1.2f, 4.6f), false).center = new Vector3(0, -0.6f, 0);
-        Box(t, "Right", new Vector3(1.1f, 2.4f, -0.9f), new Vector3(0.05f, 1.2f, 4.6f), false).center = new Vector3(0, -0.6f, 0);
-        Box(t, "Rear", new Vector3(0, 2.4f, -3.2f), new Vector3(2.2f, 1.2f, 0.05f), false).center = new Vector3(0, -0.6f, 0);
+        // the covers hinge on the bed's edges and fold outwards and down (Flatbed turns them half a turn)
+        Box(t, "Left", new Vector3(-1.1f, 1.2f, -0.9f), new Vector3(0.05f, 1.0f, 4.6f), false).center = new Vector3(0, 0.5f, 0);
+        Box(t, "Right", new Vector3(1.1f, 1.2f, -0.9f), new Vector3(0.05f, 1.0f, 4.6f), false).center = new Vector3(0, 0.5f, 0);
+        Box(t, "Rear", new Vector3(0, 1.2f, -3.2f), new Vector3(2.2f, 1.0f, 0.05f), false).center = new Vector3(0, 0.5f, 0);
         Box(t, "CargoTrigger", new Vector3(0, 1.8f, -0.9f), new Vector3(2.1f, 1.2f, 4.5f), true).gameObject.AddComponent<FlatbedCargoTrigger>().flatbed = flatbed;
         flatbed.cameras.Add(CameraTarget(t, "Camera-Bed", new Vector3(0, 2.0f, -1.0f), 3.0f, 4.0f));
         flatbed.cameras.Add(CameraTarget(t, "Camera-Side", new Vector3(0, 1.0f, 2.0f), 8.0f, 1.5f));
@@ -41,12 +42,12 @@ public static partial class SceneBuilder
         ActionButton<ForkliftActionSnap>(snapUI.transform, "SnapButton");
         snapUI.SetActive(false);
 
-        Forklift forklift = NewVehicle<Forklift>(VehicleType.Forklift, 6, 3000, 0.35f, 1.6f, 1.0f, vehiclePanel, driveUI, workUI);
+        Forklift forklift = NewVehicle<Forklift>(VehicleType.Forklift, 6, 3000, 0.35f, 1.6f, 1.2f, vehiclePanel, driveUI, workUI);
         forklift.uiSnap = snapUI;
         forklift.soundLiftClip = Clip("Forklift-Lift", 1);
         forklift.GetComponent<Vehicle>().vehicleMaxSpeed = 20;
         Transform t = forklift.transform;
-        Box(t, "BodyCollider-1", new Vector3(0, 0.7f, -0.3f), new Vector3(1.2f, 0.8f, 2.2f), false);
+        Box(t, "BodyCollider-1", new Vector3(0, 0.75f, -0.3f), new Vector3(1.2f, 0.7f, 2.2f), false);
         Box(t, "BodyCollider-2", new Vector3(0, 1.7f, -0.2f), new Vector3(1.1f, 1.2f, 1.2f), false);
 
         Transform tilt = Child(t, "Tilt", new Vector3(0, 0, 0.95f)).transform;
@@ -57,7 +58,8 @@ public static partial class SceneBuilder
         Transform lift = forks.transform;
         Box(lift, "CargoTrigger", new Vector3(0, 0.3f, 0.6f), new Vector3(0.9f, 0.5f, 1.1f), true).gameObject.AddComponent<ForkliftCargoTrigger>().forklift = forklift;
         Box(lift, "ForkTrigger", new Vector3(0, -0.03f, 0.6f), new Vector3(0.8f, 0.04f, 1.1f), true).gameObject.AddComponent<ForkliftTrigger>().forklift = forklift;
-        Child(lift, "SnapTarget", new Vector3(0, 0.05f, 0.6f));
+        // the cargo snaps on with this pose: its forward axis points up (Cargo.straight)
+        Child(lift, "SnapTarget", new Vector3(0, 0.05f, 0.6f)).transform.localEulerAngles = new Vector3(-90, 0, 0);
     }
 
     static void BuildPlatform(Transform ui, Transform vehiclePanel, GameObject driveUI)
@@ -66,7 +68,13 @@ public static partial class SceneBuilder
         Slider(workUI.transform, "OutRigSlider").AddComponent<OutRigAction>();
 
         Platform platform = NewVehicle<Platform>(VehicleType.Platform, 12, 5000, 0.45f, 3.8f, 1.9f, vehiclePanel, driveUI, workUI);
-        Box(platform.transform, "Body", new Vector3(0, 1.3f, 0), new Vector3(2.3f, 1.4f, 7.0f), false);
+        Transform t = platform.transform;
+        Box(t, "Body", new Vector3(0, 1.3f, 0), new Vector3(2.3f, 1.4f, 7.0f), false);
+        Child(t, "OutRig", new Vector3(0, 0.9f, 0));
+        // turret at the rear, arm lying forward over the cab, basket at its end
+        Transform arm = Child(Child(t, "Boom", new Vector3(0, 2.2f, -2.5f)).transform, "Arm", Vector3.zero).transform;
+        Transform piston = Child(arm, "Piston", Vector3.zero).transform;
+        Box(piston, "Basket", new Vector3(0, 0.3f, 4.5f), new Vector3(1.0f, 1.0f, 1.0f), false);
     }
 
     static void BuildFlusher(Transform ui, Transform vehiclePanel, GameObject driveUI)
@@ -86,15 +94,17 @@ public static partial class SceneBuilder
         Transform t = flusher.transform;
         Box(t, "Collision", new Vector3(0, 1.7f, 0), new Vector3(2.4f, 2.2f, 7.4f), false);
 
-        VehicleCamera tubeCamera = Child(t, "CameraTarget", new Vector3(0, 0, -4.0f)).AddComponent<VehicleCamera>();
+        VehicleCamera tubeCamera = Child(t, "CameraTarget", new Vector3(0, 0, 4.4f)).AddComponent<VehicleCamera>();
         tubeCamera.distance = 6;
         tubeCamera.height = 4;
         tubeCamera.lookAtHeight = 0.5f;
 
-        GameObject cap = Child(t, "Cap", new Vector3(0, 1.6f, -4.0f));
-        cap.transform.localEulerAngles = new Vector3(-90, 0, 0);
+        // tube at the front right: stowed 0.6 behind the cap, turned it swings out to the right,
+        // moved 0.55 further out, then it extends down (the cap's local z is up)
+        GameObject cap = Child(t, "Cap", new Vector3(0.5f, 1.6f, 4.4f));
+        cap.transform.localEulerAngles = new Vector3(-90, -90, 0);
         Transform attachment = Child(cap.transform, "Cap-Attachment", Vector3.zero).transform;
-        Transform tubeStart = Child(attachment, "TubeStart", Vector3.zero).transform;
+        Transform tubeStart = Child(attachment, "TubeStart", new Vector3(-0.6f, 0, 0)).transform;
         Transform tube1 = Child(tubeStart, "Tube1", Vector3.zero).transform;
         Transform tube2 = Child(tube1, "Tube2", Vector3.zero).transform;
         Box(tube2, "TubeEnd", new Vector3(0, 0, -0.3f), new Vector3(0.2f, 0.2f, 0.3f), false).gameObject.AddComponent<FlusherTube>().flusher = flusher;

@@ -55,7 +55,7 @@ public class ParkingTask : Task {
         GameManager.ShowInfoMessage(string.Empty, 0);
     }
 
-    void OnSetFailed()
+    void OnFailed()
     {
         parkingTrigger.ResetTrigger();
         parkingTrigger.EnableTrigger(false);

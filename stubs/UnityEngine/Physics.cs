@@ -24,6 +24,7 @@ namespace UnityEngine
         bool massCenterSet;
         Vector3 force;
         Vector3 torque;
+        bool pushed;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -82,9 +83,10 @@ namespace UnityEngine
             return any ? bounds : new Bounds(Vector3.zero, Vector3.one);
         }
 
+        /// <summary>Awake: moving, or pushed by a force or torque in the last step (AddForce wakes a body, as in Unity).</summary>
         internal bool Moving
         {
-            get { return !isKinematic && (velocity.sqrMagnitude > 1e-4f || angularVelocity.sqrMagnitude > 1e-4f); }
+            get { return !isKinematic && (pushed || velocity.sqrMagnitude > 1e-4f || angularVelocity.sqrMagnitude > 1e-4f); }
         }
 
         internal void Integrate(float dt)
@@ -94,6 +96,7 @@ namespace UnityEngine
                 force = torque = Vector3.zero;
                 return;
             }
+            pushed = force.sqrMagnitude > 0 || torque.sqrMagnitude > 0;
             Quaternion r = transform.rotation;
             Vector3 com = centerOfMass;
             Vector3 comWorld = transform.position + r * com;
