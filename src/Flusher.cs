@@ -322,7 +322,8 @@ public class Flusher : GameVehicle
             }
         }
 
-        // Back in drive mode: physics on, camera on the truck, canal released.
+        // Back in drive mode: physics on, camera on the truck, canal released (on the change
+        // only, so a manhole picked in drive mode stays open).
         if (flusherFlags == Flag.None)
         {
             vehicle.SetKinematic(false);
@@ -337,7 +338,7 @@ public class Flusher : GameVehicle
                 vehicleUI.driveUI.SetActive(true);
             }
 
-            if (currentCanal != null)
+            if (currentCanal != null && flags != flusherFlags)
             {
                 currentCanal.Reset();
                 currentCanal = null;

@@ -135,7 +135,7 @@ public class PlatformTask : Task {
 		StopCoroutine( "CheckDriveMode" );
 	}
 
-	void OnSetSuccessed() {
+	void OnSuccessed() {
 		StopCoroutine( "CheckDriveMode" );
 
 		foreach( PlatformTaskTrigger t in targetTriggers ) {
@@ -143,7 +143,7 @@ public class PlatformTask : Task {
 		}
 	}
 
-	void OnSetFailed() {
+	void OnFailed() {
 		StopCoroutine( "CheckDriveMode" );
 
 		foreach( PlatformTaskTrigger t in targetTriggers ) {
