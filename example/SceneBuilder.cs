@@ -28,6 +28,7 @@ public static partial class SceneBuilder
         Transform ui = BuildUI(manager, out vehiclePanel, out driveUI);
         BuildVehicles(ui, vehiclePanel, driveUI);
         manager.missions = BuildMissions();
+        BuildStreet();
     }
 
     static void BuildGround()

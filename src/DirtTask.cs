@@ -95,7 +95,7 @@ public class DirtTask : Task
     {
         foreach (Dirt t in dirtObjects)
         {
-            t.Restore();
+            t.Reset();
         }
 
         readyObjects.Clear();
