@@ -171,7 +171,7 @@ public class Host
         {
             foreach (Transform child in ui.transform)
             {
-                if (!child.gameObject.activeInHierarchy) continue;
+                if (!child.gameObject.activeInHierarchy || Faded(child)) continue;
                 UILabel label = child.GetComponent<UILabel>();
                 sb.AppendLine("[" + child.name + "]" + (label != null ? " " + label.text : ""));
                 ShowContents(child, child, sb);
@@ -187,6 +187,14 @@ public class Host
                 gameVehicle.vehicleType, vehicle.velocity, vehicle.finalRatio, go.transform.position, go.transform.eulerAngles.y));
         }
         return sb.ToString().TrimEnd();
+    }
+
+    /// <summary>A window whose panel is faded out (alpha 0) cannot be seen.</summary>
+    static bool Faded(Transform window)
+    {
+        Transform panelTransform = window.GetComponent<UIPanel>() != null ? window : window.FindChild("Panel");
+        UIPanel panel = panelTransform != null ? panelTransform.GetComponent<UIPanel>() : null;
+        return panel != null && panel.alpha == 0;
     }
 
     static void ShowContents(Transform root, Transform t, StringBuilder sb)

@@ -267,11 +267,6 @@ namespace UnityEngine
             invocations.RemoveAll(i => i.owner == owner && (name == null || i.name == name));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return invocations.Exists(i => i.owner == owner && i.name == name);
-        }
-
         static void RunInvocations()
         {
             List<Invocation> due = invocations.FindAll(i => i.time <= Time.time + 1e-5f);

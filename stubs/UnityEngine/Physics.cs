@@ -6,8 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum RigidbodyInterpolation { None, Interpolate }
 
     public class Rigidbody : Component
     {
@@ -38,14 +37,6 @@ namespace UnityEngine
 
         internal Vector3 WorldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
-        public void AddForce(Vector3 f) { force += f; }
-        public void AddForce(Vector3 f, ForceMode mode)
-        {
-            if (mode == ForceMode.Impulse) velocity += f / mass;
-            else if (mode == ForceMode.VelocityChange) velocity += f;
-            else if (mode == ForceMode.Acceleration) force += f * mass;
-            else force += f;
-        }
 
         public void AddForceAtPosition(Vector3 f, Vector3 point)
         {

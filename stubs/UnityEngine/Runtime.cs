@@ -29,7 +29,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
@@ -39,7 +38,7 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    public enum KeyCode { None, Escape, Return, Space, UpArrow, DownArrow, LeftArrow, RightArrow, A, D, S, W }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -58,7 +57,6 @@ namespace UnityEngine
         public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception e) { Engine.Report(e); }
     }
 
     public static class GUI
@@ -113,7 +111,6 @@ namespace UnityEngine
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
@@ -129,7 +126,6 @@ namespace UnityEngine
         readonly byte[] data;
         public TextAsset(byte[] data) { this.data = data; }
         public byte[] bytes { get { return data; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
     }
 
     public static class Resources

@@ -90,12 +90,6 @@ namespace UnityEngine
 
         public Transform Find(string name) { return FindChild(name); }
 
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
-            return false;
-        }
-
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -116,8 +110,5 @@ namespace UnityEngine
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-        public void Rotate(Vector3 eulerAngles) { localRot = localRot * Quaternion.Euler(eulerAngles); }
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
     }
 }
