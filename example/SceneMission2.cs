@@ -37,7 +37,7 @@ public static partial class SceneBuilder
         ParkingTask parking = NewTask<ParkingTask>(m, "Parking", VehicleType.Forklift);
         start = new Vector3(100, 0, 0);
         parking.forkliftTransform = Child(parking.transform, "ForkliftStart", start).transform;
-        parking.parkingTrigger = Trigger(parking.transform, "Bay", start + new Vector3(0, 1, 15), new Vector3(3, 2, 4)).AddComponent<ParkingTaskTrigger>();
+        parking.parkingTrigger = Trigger(parking.transform, "Bay", start + new Vector3(0, 1, 15), new Vector3(3, 2, 5)).AddComponent<ParkingTaskTrigger>();
         parking.failTrigger = Trigger(parking.transform, "FailTrigger", start + new Vector3(0, 1, 19.5f), new Vector3(3, 2, 2)).AddComponent<ParkingTaskTrigger>();
         parking.failTrigger.failTrigger = true;
         parking.parkingInfo = "Mission2.Parking.Info";

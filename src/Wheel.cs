@@ -49,7 +49,7 @@ public class Wheel : MonoBehaviour
 	Rigidbody body;
 	Transform wheelTransform;
 	Quaternion restRotation;
-	float massShare;
+	int wheelCount;
 
 	void Awake()
 	{
@@ -64,7 +64,7 @@ public class Wheel : MonoBehaviour
 	void Start()
 	{
 		body = vehicle.rigidbody;
-		massShare = body.mass / vehicle.GetComponentsInChildren<Wheel>(true).Length;
+		wheelCount = vehicle.GetComponentsInChildren<Wheel>(true).Length;
 	}
 
 	void FixedUpdate()
@@ -132,6 +132,7 @@ public class Wheel : MonoBehaviour
 		float slip = angularVelocity * radius - longitudinalVelocity;
 		slipRatio = slip / slipVelocity;
 		float longitudinalForce = Mathf.Abs(Pacejka.CalculateLongitudinalForce(load, slipRatio, grip));
+		float massShare = body.mass / wheelCount;
 		float stopForce = held ? Mathf.Abs(slip) * massShare / dt : Mathf.Abs(slip) / (dt * (radius * radius / inertia + 1.0f / massShare));
 		longitudinalForce = Mathf.Min(longitudinalForce, stopForce) * Mathf.Sign(slip);
 		if (slip == 0.0f) longitudinalForce = 0.0f;
@@ -143,13 +144,26 @@ public class Wheel : MonoBehaviour
 		// lateral force against the sideways slide, never more than what stops it this step
 		float slipAngle = Mathf.Atan(sidewaysVelocity / slipVelocity) * Mathf.Rad2Deg;
 		float lateralForce = Mathf.Abs(Pacejka.CalculateLateralForce(load, slipAngle, grip, 0.0f, Mathf.Abs(longitudinalVelocity))) * vehicle.factor;
-		lateralForce = -Mathf.Min(lateralForce, Mathf.Abs(sidewaysVelocity) * massShare / dt) * Mathf.Sign(sidewaysVelocity);
+		lateralForce = -Mathf.Min(lateralForce, Mathf.Abs(sidewaysVelocity) * MassShare(point, right) / dt) * Mathf.Sign(sidewaysVelocity);
 
 		forwardSlip = slipIdealRatio != 0.0f ? slipRatio / slipIdealRatio : 0.0f;
 		sidewaysSlip = idealSlipAngle != 0.0f ? slipAngle / idealSlipAngle : 0.0f;
 
 		body.AddForceAtPosition(forward * longitudinalForce + right * lateralForce, point);
 		if (isPowered) angularVelocity = spin;
+	}
+
+	/// <summary>
+	/// This wheel's share of the body's mass as felt sideways at the contact point: the body both
+	/// moves and rolls under a push there, so together the wheels stop a slide in one step without
+	/// rocking the body from side to side.
+	/// </summary>
+	float MassShare(Vector3 point, Vector3 direction)
+	{
+		Vector3 arm = Quaternion.Inverse(body.rotation) * Vector3.Cross(point - body.worldCenterOfMass, direction);
+		Vector3 inertia = body.inertiaTensor;
+		float turn = arm.x * arm.x / inertia.x + arm.y * arm.y / inertia.y + arm.z * arm.z / inertia.z;
+		return 1.0f / (1.0f / body.mass + turn) / wheelCount;
 	}
 
 	/// <summary>

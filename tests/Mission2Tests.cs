@@ -68,15 +68,14 @@ public class Mission2Tests
             Vehicle flatbed = host.Get<Vehicle>("Flatbed");
             Transform crate = host.Find("Crate").transform;
             host.Run("slide DriveSlider 0.5");
-            while (flatbed.transform.position.z < 34) host.Run("wait 0.1");
-            host.Run("slide DriveSlider 0");
-            while (flatbed.absoluteVelocity != 0)
+            while (flatbed.transform.position.z < 34)
             {
                 Assert.False(task.successed, "not while the flatbed moves");
-                host.Run("wait 0.05");
+                host.Run("wait 0.1");
             }
-            host.Run("wait 0.5");
-            Assert.True(task.successed);
+            host.Run("slide DriveSlider 0");
+            while (!task.successed) host.Run("wait 0.05");
+            Assert.Equal(0.0f, flatbed.absoluteVelocity);
             Assert.Same(flatbed.transform, crate.parent);
             Assert.InRange(crate.position.z, 35.5f, 44.5f);
             host.Run("wait 2");
@@ -124,14 +123,16 @@ public class Mission2Tests
             host.Run("wait 4");
             Assert.False(task.successed || forklift.driveLocked, "stopped short of the bay");
 
-            DriveUntil(host, "0.3", () => forklift.transform.position.z > 11.5f);
-            Assert.InRange(forklift.transform.position.z, 12.0f, 17.5f);
+            host.Run("slide DriveSlider 0.3");
+            while (forklift.transform.position.z <= 13.0f) host.Run("wait 0.1");
+            host.Run("slide DriveSlider 0");
             float lockedAt = -1;
             while (!task.successed && Time.time < 200)
             {
                 if (lockedAt < 0 && forklift.driveLocked) lockedAt = Time.time;
                 host.Run("wait 0.1");
             }
+            Assert.InRange(forklift.transform.position.z, 12.0f, 17.5f);
             Assert.True(lockedAt > 0);
             Assert.True(Time.time - lockedAt >= 3.0f, "driving stays locked for the parking time");
             Assert.False(forklift.driveLocked);

@@ -35,13 +35,23 @@ namespace UnityEngine
             set { massCenter = value; massCenterSet = true; }
         }
 
-        internal Vector3 WorldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+        public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+
+        /// <summary>Diagonal inertia in the body's frame, of a box around its solid colliders.</summary>
+        public Vector3 inertiaTensor
+        {
+            get
+            {
+                Vector3 size = LocalBounds().size;
+                return new Vector3(size.y * size.y + size.z * size.z, size.x * size.x + size.z * size.z, size.x * size.x + size.y * size.y) * (mass / 12.0f);
+            }
+        }
 
 
         public void AddForceAtPosition(Vector3 f, Vector3 point)
         {
             force += f;
-            torque += Vector3.Cross(point - WorldCenterOfMass, f);
+            torque += Vector3.Cross(point - worldCenterOfMass, f);
         }
 
         public void AddTorque(Vector3 t) { torque += t; }
@@ -49,7 +59,7 @@ namespace UnityEngine
         public Vector3 GetPointVelocity(Vector3 worldPoint)
         {
             if (isKinematic) return Vector3.zero;
-            return velocity + Vector3.Cross(angularVelocity, worldPoint - WorldCenterOfMass);
+            return velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass);
         }
 
         /// <summary>Box around the body's solid colliders, in the body's local frame.</summary>
@@ -95,8 +105,7 @@ namespace UnityEngine
             velocity += (force / mass + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             velocity *= Mathf.Clamp01(1.0f - drag * dt);
 
-            Vector3 size = LocalBounds().size;
-            Vector3 inertia = new Vector3(size.y * size.y + size.z * size.z, size.x * size.x + size.z * size.z, size.x * size.x + size.y * size.y) * (mass / 12.0f);
+            Vector3 inertia = inertiaTensor;
             Vector3 localTorque = Quaternion.Inverse(r) * torque;
             Vector3 localOmega = Quaternion.Inverse(r) * angularVelocity;
             localOmega += new Vector3(localTorque.x / inertia.x, localTorque.y / inertia.y, localTorque.z / inertia.z) * dt;
