@@ -156,7 +156,7 @@ namespace UnityEngine
             if (mb == null) return;
             if (running && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy) Messages.Call(mb, "OnDisable", null);
             if (running && mb.awoken) Messages.Call(mb, "OnDestroy", null);
-            routines.RemoveAll(r => r.owner == mb);
+            StopCoroutines(mb, null);
             invocations.RemoveAll(i => i.owner == mb);
             behaviours.Remove(mb);
         }
@@ -186,7 +186,7 @@ namespace UnityEngine
                 {
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb == null || mb.destroyed || !mb.awoken) continue;
-                    routines.RemoveAll(r => r.owner == mb);
+                    StopCoroutines(mb, null);
                     if (mb.enabled) Messages.Call(mb, "OnDisable", null);
                 }
                 foreach (Transform child in go.transform.Children())
