@@ -72,10 +72,7 @@ public class FlusherTests
             Assert.False(host.Get<Task>("Canals").successed, "waits for drive mode");
             Retract(host);
             host.Run("wait 4");
-            Assert.True(Active(host, "SuccessedWindow"));
-            Assert.Equal(StringTable.GetString("Mission4.Successed"), host.Get<UILabel>("SuccessedWindow/Panel/Desc").text);
-            Assert.Equal("Garbage-Icon", host.Get<UISprite>("SuccessedWindow/Panel/UnlockIcon").spriteName);
-            Assert.True(GameManager.VehicleUnlocked(VehicleType.Garbage));
+            host.AssertMissionSucceeded("Mission4", VehicleType.Garbage);
         }
     }
 

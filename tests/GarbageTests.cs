@@ -93,10 +93,7 @@ public class GarbageTests
             Empty(host, "Bin-3");
             Assert.True(host.Get<Task>("Bins").successed);
             host.Run("wait 2");
-            Assert.Equal(StringTable.GetString("Mission5.Successed"), host.Get<UILabel>("SuccessedWindow/Panel/Desc").text);
-            Assert.Equal("RoadCleaner-Icon", host.Get<UISprite>("SuccessedWindow/Panel/UnlockIcon").spriteName);
-            Assert.True(GameManager.VehicleUnlocked(VehicleType.RoadCleaner));
-            Assert.Equal(1, PlayerPrefs.GetInt("Mission5.Sucessed", 0));
+            host.AssertMissionSucceeded("Mission5", VehicleType.RoadCleaner);
         }
     }
 

@@ -65,14 +65,10 @@ public class Mission1Tests
             Assert.True(host.Get<Task>("Cones").successed);
 
             host.Run("wait 2");
-            Assert.True(host.Find("SuccessedWindow").activeSelf);
-            Assert.Equal(StringTable.GetString("Mission1.Successed"), Text(host, "SuccessedWindow/Panel/Desc"));
-            Assert.Equal("Forklift-Icon", host.Get<UISprite>("SuccessedWindow/Panel/UnlockIcon").spriteName);
+            host.AssertMissionSucceeded("Mission1", VehicleType.Forklift);
             Assert.True(host.Find("UnlockIcon").activeSelf);
-            Assert.True(GameManager.VehicleUnlocked(VehicleType.Forklift));
             Assert.False(host.Find("ForkliftItem/Lock").activeSelf);
             Assert.True(host.Find("PlatformItem/Lock").activeSelf);
-            Assert.Equal(1, PlayerPrefs.GetInt("Mission1.Sucessed", 0));
 
             host.Run("click OkButton", "wait 4.5");
             string hint = Text(host, "InfoLabel");

@@ -139,11 +139,7 @@ public class Mission2Tests
             Assert.Equal(StringTable.GetString("Mission2.Parking.Info"), Text(host, "InfoLabel"));
 
             host.Run("wait 2");
-            Assert.True(host.Find("SuccessedWindow").activeSelf);
-            Assert.Equal(StringTable.GetString("Mission2.Successed"), Text(host, "SuccessedWindow/Panel/Desc"));
-            Assert.Equal("Platform-Icon", host.Get<UISprite>("SuccessedWindow/Panel/UnlockIcon").spriteName);
-            Assert.True(GameManager.VehicleUnlocked(VehicleType.Platform));
-            Assert.Equal(1, PlayerPrefs.GetInt("Mission2.Sucessed", 0));
+            host.AssertMissionSucceeded("Mission2", VehicleType.Platform);
         }
     }
 

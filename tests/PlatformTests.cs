@@ -86,11 +86,7 @@ public class PlatformTests
 
             Stow(host);
             host.Run("wait 4");
-            Assert.True(Active(host, "SuccessedWindow"));
-            Assert.Equal(StringTable.GetString("Mission3.Successed"), host.Get<UILabel>("SuccessedWindow/Panel/Desc").text);
-            Assert.Equal("Flusher-Icon", host.Get<UISprite>("SuccessedWindow/Panel/UnlockIcon").spriteName);
-            Assert.True(GameManager.VehicleUnlocked(VehicleType.Flusher));
-            Assert.Equal(1, PlayerPrefs.GetInt("Mission3.Sucessed", 0));
+            host.AssertMissionSucceeded("Mission3", VehicleType.Flusher);
         }
     }
 

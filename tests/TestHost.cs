@@ -29,6 +29,16 @@ public class TestHost : Host, IDisposable
 
     public T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
 
+    /// <summary>The success window of the mission, with the unlocked vehicle's icon, the unlock and the save.</summary>
+    public void AssertMissionSucceeded(string mission, VehicleType unlocked)
+    {
+        Assert.True(Find("SuccessedWindow").activeSelf);
+        Assert.Equal(StringTable.GetString(mission + ".Successed"), Get<UILabel>("SuccessedWindow/Panel/Desc").text);
+        Assert.Equal(unlocked + "-Icon", Get<UISprite>("SuccessedWindow/Panel/UnlockIcon").spriteName);
+        Assert.True(GameManager.VehicleUnlocked(unlocked));
+        Assert.Equal(1, PlayerPrefs.GetInt(mission + ".Sucessed", 0));
+    }
+
     /// <summary>
     /// Drives the vehicle ahead with the given throttle, then pulls the slider back to the handbrake
     /// so that it comes to rest about at distance metres ahead of where it started.
