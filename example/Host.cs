@@ -81,29 +81,34 @@ public class Host
         if (words.Length == 0) return "";
         string error = null;
         GameObject go;
+        string name = string.Join(" ", words, 1, words.Length - 1);
         try
         {
             switch (words[0])
             {
                 case "click":
-                    go = FindActive(words[1], out error);
+                    go = FindActive(name, out error);
                     if (go == null) return error;
                     go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                     break;
                 case "slide":
-                    go = FindActive(words[1], out error);
+                    float ignored;
+                    int values = words.Length > 3 && float.TryParse(words[words.Length - 2], NumberStyles.Float, Invariant, out ignored) ? 2 : 1;
+                    name = string.Join(" ", words, 1, words.Length - 1 - values);
+                    go = FindActive(name, out error);
                     if (go == null) return error;
-                    if (words.Length > 3)
+                    float value = Number(words[words.Length - values]);
+                    if (values == 2)
                     {
                         UITouchCrossSlider cross = go.GetComponent<UITouchCrossSlider>();
-                        if (cross == null) return "not a cross slider: " + words[1];
-                        cross.value = new Vector2(Number(words[2]), Number(words[3]));
+                        if (cross == null) return "not a cross slider: " + name;
+                        cross.value = new Vector2(value, Number(words[words.Length - 1]));
                     }
                     else
                     {
                         UITouchSlider slider = go.GetComponent<UITouchSlider>();
-                        if (slider == null) return "not a slider: " + words[1];
-                        slider.value = Number(words[2]);
+                        if (slider == null) return "not a slider: " + name;
+                        slider.value = value;
                     }
                     break;
                 case "action":
@@ -112,10 +117,10 @@ public class Host
                     else GameManager.SetAction(type);
                     break;
                 case "tap":
-                    go = FindActive(words[1], out error);
+                    go = FindActive(name, out error);
                     if (go == null) return error;
                     Vector3 screen = MainCamera().WorldToScreenPoint(go.transform.position);
-                    if (screen.z <= 0) return "refused: " + words[1] + " is behind the camera";
+                    if (screen.z <= 0) return "refused: " + name + " is behind the camera";
                     UICamera.SetTouch(0, new Vector2(screen.x, screen.y), Vector2.zero);
                     break;
                 case "drag":
@@ -135,7 +140,7 @@ public class Host
                 case "show":
                     return Show();
                 case "inspect":
-                    go = Find(words[1], out error);
+                    go = Find(name, out error);
                     return go == null ? error : Inspect(go);
                 default:
                     return "unknown command: " + words[0];

@@ -42,7 +42,7 @@ public static partial class SceneBuilder
         AddLabel(panel, "Task-2");
         AddLabel(panel, "Task-3");
         GameObject unlock = Tween(AddSprite(panel, "Unlock", "Unlock").gameObject);
-        AddSprite(unlock.transform, "Icon", "Forklift-Icon");
+        AddSprite(unlock.transform, "Icon", "");
         Tween(AddButton(panel, "AcceptButton", target, "StartMission"));
         Tween(AddButton(panel, "CloseButton", target, "CloseMissionWindow"));
 
@@ -57,7 +57,7 @@ public static partial class SceneBuilder
         AddLabel(panel, "Title");
         AddLabel(panel, "Desc");
         Tween(AddSprite(panel, "Icon", "Success-Icon").gameObject);
-        Tween(AddSprite(panel, "UnlockIcon", "Forklift-Icon").gameObject);
+        Tween(AddSprite(panel, "UnlockIcon", "").gameObject);
         Tween(AddButton(panel, "OkButton", target, "CloseSuccessedWindow"));
 
         panel = Window(ui, "FailedWindow", out manager.failedWindow);

@@ -322,8 +322,7 @@ public class Flusher : GameVehicle
             }
         }
 
-        // Back in drive mode: physics on, camera on the truck, canal released (on the change
-        // only, so a manhole picked in drive mode stays open).
+        // Back in drive mode: physics on, camera on the truck, canal released.
         if (flusherFlags == Flag.None)
         {
             vehicle.SetKinematic(false);
@@ -338,7 +337,7 @@ public class Flusher : GameVehicle
                 vehicleUI.driveUI.SetActive(true);
             }
 
-            if (currentCanal != null && flags != flusherFlags)
+            if (currentCanal != null)
             {
                 currentCanal.Reset();
                 currentCanal = null;

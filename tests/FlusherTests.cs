@@ -15,10 +15,10 @@ public class FlusherTests
         host.DriveAhead("Flusher", Vector3.Dot(stop - flusher.position, flusher.forward), 0.4f);
     }
 
-    /// <summary>Taps the manhole, turns and moves the tube out, then holds the tube slider at extend.</summary>
+    /// <summary>Turns and moves the tube out, taps the manhole, then holds the tube slider at extend.</summary>
     static void OpenAndExtend(TestHost host, int canal)
     {
-        host.Run("tap Canal-" + canal + "/Manhole", "slide CrossSlider 1 1", "wait 7", "slide CrossSlider 0 0", "slide TubeSlider -1", "wait 4.5");
+        host.Run("slide CrossSlider 1 1", "wait 7", "slide CrossSlider 0 0", "tap Canal-" + canal + "/Manhole", "slide TubeSlider -1", "wait 4.5");
     }
 
     static void Retract(TestHost host)
@@ -37,14 +37,14 @@ public class FlusherTests
             Assert.False(canal2.activeFlag);
             DriveToCanal(host, 1);
 
-            host.Run("tap Canal-1/Manhole");
-            Assert.False(Active(host, "Canal-1/Manhole"));
-            Assert.True(Active(host, "Canal-1/Trigger"));
             Vector3 tube = host.Find("TubeEnd").transform.position;
             host.Run("slide CrossSlider 1 1", "wait 7", "slide CrossSlider 0 0");
             Assert.True((host.Find("TubeEnd").transform.position - tube).magnitude > 1.0f, "turned and moved");
             Assert.True(host.Get<Rigidbody>("Flusher").isKinematic);
             Assert.False(Active(host, "DriveUI"));
+            host.Run("tap Canal-1/Manhole");
+            Assert.False(Active(host, "Canal-1/Manhole"));
+            Assert.True(Active(host, "Canal-1/Trigger"));
 
             host.Run("slide TubeSlider -1", "wait 4.5");
             Assert.Equal(-1.1f, host.Find("Tube1/Tube2").transform.localPosition.z, 3);

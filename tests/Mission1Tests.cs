@@ -162,6 +162,11 @@ public class Mission1Tests
             host.Run("click StartButton", "click YesButton");
             Assert.Equal(0, PlayerPrefs.GetInt("Mission1.Sucessed", 0));
             Assert.Equal(StringTable.GetString("Message.Welcome"), Text(host, "MessageWindow/Panel/Message"));
+
+            host.Run("key Escape", "click YesButton");
+            host.Restart();
+            host.Run("wait 9");
+            Assert.False(host.Find("ContinueButton").activeSelf, "the new game was written on quit");
         }
     }
 }

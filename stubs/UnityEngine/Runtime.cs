@@ -49,7 +49,12 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying { get { return Engine.Running; } }
-        public static void Quit() { Engine.QuitRequested = true; }
+        /// <summary>Ends the host loop; PlayerPrefs are written, as the engine does when the game quits.</summary>
+        public static void Quit()
+        {
+            Engine.QuitRequested = true;
+            PlayerPrefs.Save();
+        }
     }
 
     public static class Debug
