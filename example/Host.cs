@@ -55,12 +55,6 @@ public class Host
         return null;
     }
 
-    public GameObject Find(string name)
-    {
-        string error;
-        return Find(name, out error);
-    }
-
     GameObject FindActive(string name, out string error)
     {
         GameObject go = Find(name, out error);

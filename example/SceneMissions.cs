@@ -6,9 +6,7 @@ public static partial class SceneBuilder
 {
     static Mission[] BuildMissions()
     {
-        List<Mission> missions = new List<Mission> { BuildMission1(), BuildMission2(), BuildMission3(), BuildMission4(), BuildMission5(), BuildMission6() };
-        missions.RemoveAll(mission => mission == null);
-        return missions.ToArray();
+        return new Mission[] { BuildMission1(), BuildMission2(), BuildMission3(), BuildMission4(), BuildMission5(), BuildMission6() };
     }
 
     static Mission BuildMission1()

@@ -88,8 +88,8 @@ public static partial class SceneBuilder
         driveUI.AddComponent<UIAnimation>();
         GameObject drivePanel = Child(driveUI.transform, "Panel", Vector3.zero);
         drivePanel.AddComponent<UIPanel>();
-        Slider(drivePanel.transform, "DriveSlider").AddComponent<DriveAction>();
-        Slider(drivePanel.transform, "SteerSlider").AddComponent<SteerAction>();
+        Slider<UITouchSlider>(drivePanel.transform, "DriveSlider").AddComponent<DriveAction>();
+        Slider<UITouchSlider>(drivePanel.transform, "SteerSlider").AddComponent<SteerAction>();
         driveUI.SetActive(false);
         return ui;
     }
@@ -140,21 +140,11 @@ public static partial class SceneBuilder
         return go;
     }
 
-    static GameObject Slider(Transform parent, string name)
+    /// <summary>A touch slider (UITouchSlider or UITouchCrossSlider), running from -1 to 1.</summary>
+    static GameObject Slider<T>(Transform parent, string name) where T : MonoBehaviour
     {
         GameObject slider = Child(parent, name, Vector3.zero);
-        UITouchSlider touchSlider = slider.AddComponent<UITouchSlider>();
-        touchSlider.minSliderValue = -1;
-        touchSlider.maxSliderValue = 1;
-        return slider;
-    }
-
-    static GameObject CrossSlider(Transform parent, string name)
-    {
-        GameObject slider = Child(parent, name, Vector3.zero);
-        UITouchCrossSlider touchSlider = slider.AddComponent<UITouchCrossSlider>();
-        touchSlider.minSliderValue = -1;
-        touchSlider.maxSliderValue = 1;
+        slider.AddComponent<T>();
         return slider;
     }
 

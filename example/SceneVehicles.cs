@@ -35,14 +35,16 @@ public static partial class SceneBuilder
     static void BuildForklift(Transform ui, Transform vehiclePanel, GameObject driveUI)
     {
         GameObject workUI = WorkUI(ui, "ForkliftUI");
-        Slider(workUI.transform, "LiftSlider").AddComponent<ForkliftActionMove>();
+        Slider<UITouchSlider>(workUI.transform, "LiftSlider").AddComponent<ForkliftActionMove>();
         GameObject snapUI = Child(workUI.transform, "SnapUI", Vector3.zero);
         AddSprite(snapUI.transform, "Snap1", "Snap1");
         AddSprite(snapUI.transform, "Snap2", "Snap2").gameObject.SetActive(false);
         ActionButton<ForkliftActionSnap>(snapUI.transform, "SnapButton");
         snapUI.SetActive(false);
 
-        Forklift forklift = NewVehicle<Forklift>(VehicleType.Forklift, 6, 3000, 0.35f, 1.6f, 1.2f, vehiclePanel, driveUI, workUI);
+        // four times stiffer springs: on the short wheelbase the nose must not dip under braking,
+        // or the forks, close to the ground ahead of the front wheels, touch it
+        Forklift forklift = NewVehicle<Forklift>(VehicleType.Forklift, 6, 3000, 0.35f, 1.6f, 1.2f, vehiclePanel, driveUI, workUI, 4);
         forklift.uiSnap = snapUI;
         forklift.soundLiftClip = Clip("Forklift-Lift", 1);
         forklift.GetComponent<Vehicle>().vehicleMaxSpeed = 20;
@@ -65,7 +67,7 @@ public static partial class SceneBuilder
     static void BuildPlatform(Transform ui, Transform vehiclePanel, GameObject driveUI)
     {
         GameObject workUI = WorkUI(ui, "PlatformUI");
-        Slider(workUI.transform, "OutRigSlider").AddComponent<OutRigAction>();
+        Slider<UITouchSlider>(workUI.transform, "OutRigSlider").AddComponent<OutRigAction>();
 
         Platform platform = NewVehicle<Platform>(VehicleType.Platform, 12, 5000, 0.45f, 3.8f, 1.9f, vehiclePanel, driveUI, workUI);
         Transform t = platform.transform;
@@ -80,9 +82,9 @@ public static partial class SceneBuilder
     static void BuildFlusher(Transform ui, Transform vehiclePanel, GameObject driveUI)
     {
         GameObject workUI = WorkUI(ui, "FlusherUI");
-        GameObject crossSlider = CrossSlider(workUI.transform, "CrossSlider");
+        GameObject crossSlider = Slider<UITouchCrossSlider>(workUI.transform, "CrossSlider");
         crossSlider.AddComponent<FlusherAction>();
-        GameObject tubeSlider = Slider(workUI.transform, "TubeSlider");
+        GameObject tubeSlider = Slider<UITouchSlider>(workUI.transform, "TubeSlider");
         tubeSlider.AddComponent<FlusherAction>();
 
         Flusher flusher = NewVehicle<Flusher>(VehicleType.Flusher, 18, 6000, 0.45f, 4.0f, 2.0f, vehiclePanel, driveUI, workUI);
@@ -154,7 +156,7 @@ public static partial class SceneBuilder
     }
 
     static T NewVehicle<T>(VehicleType type, float x, float mass, float radius, float wheelBase, float track,
-        Transform vehiclePanel, GameObject driveUI, GameObject workUI) where T : GameVehicle
+        Transform vehiclePanel, GameObject driveUI, GameObject workUI, float stiffnessFactor = 1) where T : GameVehicle
     {
         string name = type.ToString();
         GameObject root = new GameObject(name);
@@ -164,7 +166,7 @@ public static partial class SceneBuilder
         root.AddComponent<Rigidbody>().mass = mass;
 
         Transform t = root.transform;
-        float stiffness = Mathf.Max(80000, mass * 20);
+        float stiffness = Mathf.Max(80000, mass * 20) * stiffnessFactor;
         float wheelTop = radius + 0.3f - mass * 9.81f / 4 / stiffness;
         Child(t, "COM", new Vector3(0, radius + 0.45f, 0));
         AddWheel(t, "Wheel-FL", new Vector3(-track / 2, wheelTop, wheelBase / 2), radius);

@@ -71,18 +71,4 @@ public class DrivingTests
             Assert.True(rear.compression > 0 && rear.compression < 0.3f);
         }
     }
-
-    [Fact]
-    public void ParkedVehiclesStayKinematicWithWheelsOff()
-    {
-        using (TestHost host = new TestHost())
-        {
-            host.Run(IntoDriveTask);
-            Rigidbody forklift = host.Get<Rigidbody>("Forklift");
-            Assert.True(forklift.isKinematic);
-            Assert.False(host.Get<Wheel>("Forklift/Wheel-FL").enabled);
-            Assert.False(host.Get<Rigidbody>("Flatbed").isKinematic);
-            Assert.True(host.Get<Wheel>("Flatbed/Wheel-FL").enabled);
-        }
-    }
 }

@@ -10,9 +10,8 @@ public class FlatbedTests
     [Fact]
     public void CoversFoldOpenInTwoSecondsAndCloseOverTheHeldCrate()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2, 1))
         {
-            Mission2Tests.IntoMission2(host, 1);
             Vehicle flatbed = host.Get<Vehicle>("Flatbed");
             Transform crate = host.Find("Crate").transform;
             host.Run("click FlatbedButton", "wait 1");
@@ -44,9 +43,8 @@ public class FlatbedTests
     [Fact]
     public void CoverMeetingObstacleStopsWithMessageUntilTheWayIsFree()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2, 1))
         {
-            Mission2Tests.IntoMission2(host, 1);
             Vehicle flatbed = host.Get<Vehicle>("Flatbed");
             GameObject obstacle = new GameObject("Obstacle");
             obstacle.transform.position = flatbed.transform.position + new Vector3(-2.0f, 1.0f, -1.0f);

@@ -29,7 +29,7 @@ public class FlusherTests
     [Fact]
     public void CanalsOpenedAndFlushedInOrderThenDriveModeCompleteMission4AndUnlockGarbage()
     {
-        using (TestHost host = PlatformTests.IntoMission(4))
+        using (TestHost host = TestHost.IntoMission(4))
         {
             Flusher flusher = host.Get<Flusher>("Flusher");
             Canal canal1 = host.Get<Canal>("Canal-1"), canal2 = host.Get<Canal>("Canal-2");
@@ -79,7 +79,7 @@ public class FlusherTests
     [Fact]
     public void WithoutAnOpenCanalTheTubeStopsAtEightyPercentAndFreezesTurnAndMove()
     {
-        using (TestHost host = PlatformTests.IntoMission(4))
+        using (TestHost host = TestHost.IntoMission(4))
         {
             host.Run("slide CrossSlider 1 1", "wait 7", "slide TubeSlider -1", "wait 4");
             Assert.Equal(-0.88f, host.Find("Tube1/Tube2").transform.localPosition.z, 3);
@@ -96,7 +96,7 @@ public class FlusherTests
     [Fact]
     public void PullingTheTubeOutBeforeCleaningEndsClosesTheCanalUnfinished()
     {
-        using (TestHost host = PlatformTests.IntoMission(4))
+        using (TestHost host = TestHost.IntoMission(4))
         {
             Canal canal1 = host.Get<Canal>("Canal-1");
             DriveToCanal(host, 1);

@@ -9,9 +9,8 @@ public class ForkliftTests
     [Fact]
     public void LiftRaisesThreeArmsInFourSecondsAndSnapCarriesPallet()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2))
         {
-            Mission2Tests.IntoMission2(host, 0);
             float arm1 = Up(host, "Lift-1"), arm2 = Up(host, "Lift-2"), arm3 = Up(host, "Lift-3");
             host.Run("slide LiftSlider 1", "wait 2");
             Assert.InRange(Up(host, "Lift-1") - arm1, 1.4f, 1.6f);
@@ -53,11 +52,36 @@ public class ForkliftTests
     }
 
     [Fact]
+    public void BrakedFromTopSpeedStopsLevel()
+    {
+        using (TestHost host = TestHost.IntoMission(2))
+        {
+            Transform forklift = host.Find("Forklift").transform;
+            Vehicle vehicle = forklift.GetComponent<Vehicle>();
+            // turned away from the pallet
+            GameManager.SetVehicleTransform(VehicleType.Forklift, new Vector3(70, 0, 0), Quaternion.Euler(0, 180, 0));
+            host.Run("wait 1", "slide DriveSlider 1", "wait 6");
+            Assert.True(vehicle.velocity > 20, "top speed");
+
+            host.Run("slide DriveSlider -1");
+            float pitch = 0, slowest = vehicle.velocity;
+            for (int i = 0; i < 30; i++)
+            {
+                host.Run("wait 0.1");
+                pitch = Mathf.Max(pitch, Mathf.Abs(Mathf.DeltaAngle(0, forklift.eulerAngles.x)));
+                slowest = Mathf.Min(slowest, vehicle.velocity);
+            }
+            Assert.InRange(pitch, 0, 2);
+            Assert.True(slowest < 0, "stopped, then reverses");
+            Assert.InRange(forklift.position.y, -0.01f, 0.01f);
+        }
+    }
+
+    [Fact]
     public void ObstacleUnderForkStopsLoweringButNotLifting()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2))
         {
-            Mission2Tests.IntoMission2(host, 0);
             Transform fork = host.Find("Tilt/Lift-1").transform;
             host.Run("slide LiftSlider 1", "wait 2", "slide LiftSlider 0");
             GameObject box = new GameObject("Box");

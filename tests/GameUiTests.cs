@@ -29,6 +29,7 @@ public class GameUiTests
             Assert.True(host.Get<Vehicle>("Forklift").engineStarted);
             Assert.False(host.Get<Vehicle>("Flatbed").engineStarted);
             Assert.True(host.Get<Rigidbody>("Flatbed").isKinematic);
+            Assert.False(host.Get<Wheel>("Flatbed/Wheel-FL").enabled, "a parked vehicle's wheels are off");
 
             host.Run("click VehicleButton", "click VehicleButton");
             Assert.False(host.Find("VehicleWindow").activeSelf);

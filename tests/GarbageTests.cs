@@ -4,21 +4,10 @@ using Xunit;
 
 public class GarbageTests
 {
-    /// <summary>Marks the first missions won the game's own way and starts the next one's task.</summary>
-    public static TestHost IntoMission(int done)
-    {
-        TestHost host = new TestHost();
-        for (int i = 1; i <= done; i++) PlayerPrefs.SetInt("Mission" + i + ".Sucessed", 1);
-        PlayerPrefs.Save();
-        host.Restart();
-        host.Run("wait 9", "click ContinueButton", "click AcceptButton", "click OkButton", "click OkButton", "wait 2");
-        return host;
-    }
-
     /// <summary>The garbage truck stopped by the first group of bins.</summary>
     static TestHost AtFirstGroup()
     {
-        TestHost host = IntoMission(4);
+        TestHost host = TestHost.IntoMission(5);
         host.DriveAhead("Garbage", 15, 0.5f);
         host.Run("wait 1");
         Assert.Equal(0.0f, host.Get<Vehicle>("Garbage").absoluteVelocity);

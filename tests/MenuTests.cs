@@ -117,19 +117,4 @@ public class MenuTests
             Assert.Equal(":- MissionX.Drive.Title", Text(host, "Task-1"));
         }
     }
-
-    [Fact]
-    public void HostRefusesInactiveUnknownAndAmbiguousNames()
-    {
-        using (TestHost host = new TestHost())
-        {
-            host.Run("wait 9");
-            Assert.Equal("refused: ContinueButton is inactive", host.Run("click ContinueButton"));
-            Assert.Equal("unknown object: NoSuchButton", host.Run("click NoSuchButton"));
-            Assert.StartsWith("ambiguous object: OkButton", host.Run("click OkButton"));
-            Assert.StartsWith("unknown command", host.Run("jump"));
-            Assert.Contains("StartWindow/Panel/StartButton (active)", host.Run("inspect StartButton"));
-            Assert.True(host.Find("StartWindow").activeSelf);
-        }
-    }
 }

@@ -26,10 +26,9 @@ public class Mission1Tests
             Assert.False(checkpoint1.gameObject.activeSelf);
             Assert.True(checkpoint2.gameObject.activeSelf);
 
-            Transform flatbed = host.Find("Flatbed").transform;
             Task drive = host.Get<Task>("Drive");
             host.Run("slide DriveSlider 0.5");
-            while (Text(host, "InfoLabel") != StringTable.GetString("Mission1.Drive.Checkpoint.2")) host.Run("wait 0.1");
+            for (int i = 0; i < 300 && Text(host, "InfoLabel") != StringTable.GetString("Mission1.Drive.Checkpoint.2"); i++) host.Run("wait 0.1");
             host.Run("wait 2.1");
             Assert.True(host.Get<Vehicle>("Flatbed").absoluteVelocity > 0);
             Assert.False(drive.successed);
@@ -135,14 +134,7 @@ public class Mission1Tests
             Assert.True(GameManager.VehicleUnlocked(VehicleType.Forklift));
             Assert.False(host.Find("ForkliftItem/Lock").activeSelf);
             Assert.False(host.Find("StartWindow").activeSelf);
-            if (GameManager.current.missions.Length > 1)
-            {
-                Assert.Equal(StringTable.GetString("Mission2.Title"), Text(host, "MissionWindow/Panel/Title"));
-            }
-            else
-            {
-                Assert.Equal(StringTable.GetString("GameSucessed.Title"), Text(host, "MessageWindow/Panel/Title"));
-            }
+            Assert.Equal(StringTable.GetString("Mission2.Title"), Text(host, "MissionWindow/Panel/Title"));
         }
     }
 

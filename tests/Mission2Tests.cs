@@ -7,22 +7,6 @@ using Xunit;
 
 public class Mission2Tests
 {
-    static readonly string[] Tasks = { "Pallet", "Delivery", "Parking" };
-
-    /// <summary>Mission1 saved as done, Continue, accept Mission2; earlier tasks are marked done.</summary>
-    internal static void IntoMission2(TestHost host, int task)
-    {
-        PlayerPrefs.SetInt("Mission1.Sucessed", 1);
-        PlayerPrefs.Save();
-        host.Restart();
-        host.Run("wait 9", "click ContinueButton", "click AcceptButton", "click OkButton", "click OkButton", "wait 2");
-        for (int i = 0; i < task; i++)
-        {
-            host.Get<Task>("Mission2/" + Tasks[i]).SetSuccessed();
-            host.Run("wait 2.1", "click OkButton", "wait 2");
-        }
-    }
-
     /// <summary>Drives on the given throttle until done, then lets go of the slider and waits for the stop.</summary>
     internal static void DriveUntil(TestHost host, string throttle, Func<bool> done)
     {
@@ -36,9 +20,8 @@ public class Mission2Tests
     [Fact]
     public void PalletSetDownInTargetCountsOnceForkliftBacksOff()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2))
         {
-            IntoMission2(host, 0);
             Task task = host.Get<Task>("Mission2/Pallet");
             Transform pallet = host.Find("Pallet/Pallet").transform;
             Transform forklift = host.Find("Forklift").transform;
@@ -61,20 +44,19 @@ public class Mission2Tests
     [Fact]
     public void CrateOnClosedBedCountsOnlyOnceFlatbedStandsInTarget()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2, 1))
         {
-            IntoMission2(host, 1);
             Task task = host.Get<Task>("Mission2/Delivery");
             Vehicle flatbed = host.Get<Vehicle>("Flatbed");
             Transform crate = host.Find("Crate").transform;
             host.Run("slide DriveSlider 0.5");
-            while (flatbed.transform.position.z < 34)
+            for (int i = 0; i < 300 && flatbed.transform.position.z < 34; i++)
             {
                 Assert.False(task.successed, "not while the flatbed moves");
                 host.Run("wait 0.1");
             }
             host.Run("slide DriveSlider 0");
-            while (!task.successed) host.Run("wait 0.05");
+            for (int i = 0; i < 600 && !task.successed; i++) host.Run("wait 0.05");
             Assert.Equal(0.0f, flatbed.absoluteVelocity);
             Assert.Same(flatbed.transform, crate.parent);
             Assert.InRange(crate.position.z, 35.5f, 44.5f);
@@ -86,9 +68,8 @@ public class Mission2Tests
     [Fact]
     public void TiltedCargoFailsAndResetPutsPalletAndForkliftBack()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2))
         {
-            IntoMission2(host, 0);
             Task task = host.Get<Task>("Mission2/Pallet");
             Cargo pallet = host.Get<Cargo>("Pallet/Pallet");
             Transform lift = host.Find("Tilt/Lift-1").transform;
@@ -114,9 +95,8 @@ public class Mission2Tests
     [Fact]
     public void ParkingCountsOnlyInBayAfterParkingTimeAndMission2UnlocksPlatform()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2, 2))
         {
-            IntoMission2(host, 2);
             Task task = host.Get<Task>("Mission2/Parking");
             Vehicle forklift = host.Get<Vehicle>("Forklift");
             DriveUntil(host, "0.3", () => forklift.transform.position.z > 5);
@@ -124,7 +104,7 @@ public class Mission2Tests
             Assert.False(task.successed || forklift.driveLocked, "stopped short of the bay");
 
             host.Run("slide DriveSlider 0.3");
-            while (forklift.transform.position.z <= 13.0f) host.Run("wait 0.1");
+            for (int i = 0; i < 300 && forklift.transform.position.z <= 13.0f; i++) host.Run("wait 0.1");
             host.Run("slide DriveSlider 0");
             float lockedAt = -1;
             while (!task.successed && Time.time < 200)
@@ -146,9 +126,8 @@ public class Mission2Tests
     [Fact]
     public void FailTriggerFailsParkingAndTheBayNoLongerCounts()
     {
-        using (TestHost host = new TestHost())
+        using (TestHost host = TestHost.IntoMission(2, 2))
         {
-            IntoMission2(host, 2);
             Task task = host.Get<Task>("Mission2/Parking");
             Vehicle forklift = host.Get<Vehicle>("Forklift");
             // stopped with its body both in the bay and in the fail trigger behind it

@@ -17,9 +17,10 @@ public class PickTests
     [Fact]
     public void TapPicksOnlyANearActiveManholeNotTooSoonAfterTheLast()
     {
-        using (TestHost host = PlatformTests.IntoMission(4))
+        using (TestHost host = TestHost.IntoMission(4))
         {
-            host.Run("tap Canal-1/Manhole");
+            // tube turned out: back in drive mode the flusher lets go of a picked canal
+            host.Run("slide CrossSlider 1 1", "wait 7", "slide CrossSlider 0 0", "tap Canal-1/Manhole");
             Assert.False(Open(host, 1), "beyond 15 m");
 
             PlaceAt(host, 2);

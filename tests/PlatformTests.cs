@@ -4,17 +4,6 @@ using Xunit;
 
 public class PlatformTests
 {
-    /// <summary>Marks the missions before it done (as a saved game), continues and starts its first task.</summary>
-    public static TestHost IntoMission(int number)
-    {
-        TestHost host = new TestHost();
-        for (int i = 1; i < number; i++) PlayerPrefs.SetInt("Mission" + i + ".Sucessed", 1);
-        PlayerPrefs.Save();
-        host.Restart();
-        host.Run("wait 9", "click ContinueButton", "click AcceptButton", "click OkButton", "click OkButton", "wait 2");
-        return host;
-    }
-
     static bool Active(TestHost host, string name) { return host.Find(name).activeSelf; }
 
     /// <summary>Drives on until the turret (2.5 m behind the centre) is abeam of the lamp.</summary>
@@ -40,7 +29,7 @@ public class PlatformTests
     [Fact]
     public void LampsReachedInOrderThenStowedCompleteMission3AndUnlockFlusher()
     {
-        using (TestHost host = IntoMission(3))
+        using (TestHost host = TestHost.IntoMission(3))
         {
             Vehicle vehicle = host.Get<Vehicle>("Platform");
             Platform platform = host.Get<Platform>("Platform");
@@ -93,7 +82,7 @@ public class PlatformTests
     [Fact]
     public void SecondLampFirstCountsNothing()
     {
-        using (TestHost host = IntoMission(3))
+        using (TestHost host = TestHost.IntoMission(3))
         {
             DriveToLamp(host, 2);
             ReachLamp(host, 2);
@@ -107,7 +96,7 @@ public class PlatformTests
     [Fact]
     public void BoomNeedsLoweredOutriggersWhichNeedAStandstillAndStayWhileBoomIsOut()
     {
-        using (TestHost host = IntoMission(3))
+        using (TestHost host = TestHost.IntoMission(3))
         {
             Vehicle vehicle = host.Get<Vehicle>("Platform");
             Transform outRig = host.Find("OutRig").transform, boom = host.Find("Boom").transform;
@@ -139,7 +128,7 @@ public class PlatformTests
     [Fact]
     public void SwitchingVehiclesKeepsAWorkingPlatformLocked()
     {
-        using (TestHost host = IntoMission(3))
+        using (TestHost host = TestHost.IntoMission(3))
         {
             Vehicle vehicle = host.Get<Vehicle>("Platform");
             host.Run("slide OutRigSlider 1", "wait 2.5", "click VehicleButton", "click FlatbedItem", "wait 1");
@@ -156,7 +145,7 @@ public class PlatformTests
     [Fact]
     public void ResetTaskStowsPlatformAndDarkensLampAgain()
     {
-        using (TestHost host = IntoMission(3))
+        using (TestHost host = TestHost.IntoMission(3))
         {
             DriveToLamp(host, 1);
             ReachLamp(host, 1);

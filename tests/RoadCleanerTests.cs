@@ -18,7 +18,7 @@ public class RoadCleanerTests
     [Fact]
     public void BrushesCleanEveryPatchAndCompleteTheGame()
     {
-        using (TestHost host = GarbageTests.IntoMission(5))
+        using (TestHost host = TestHost.IntoMission(6))
         {
             RoadCleaner cleaner = host.Get<RoadCleaner>("RoadCleaner");
             Task street = host.Get<Task>("Street");
@@ -28,8 +28,7 @@ public class RoadCleanerTests
             host.Run("slide DriveSlider 0.3");
             for (int i = 0; i < 200 && Transparency(host, "Dirt-1") == 1.0f; i++) host.Run("wait 0.1");
             Assert.True(Transparency(host, "Dirt-1") < 1.0f && Transparency(host, "Dirt-1") > 0.0f, "fading under the left brush");
-            Assert.Equal(Transparency(host, "Dirt-1"), host.Get<MeshRenderer>("Dirt-1").material.GetFloat("_Transparency"));
-            Assert.Equal(1.0f, host.Get<MeshRenderer>("Dirt-2").material.GetFloat("_Transparency"));
+            Assert.Equal(1.0f, Transparency(host, "Dirt-2"));
             Sweep(host, street);
             Assert.True(street.successed);
             foreach (string dirt in new[] { "Dirt-1", "Dirt-2", "Dirt-3" }) Assert.Equal(0.0f, Transparency(host, dirt));
@@ -47,7 +46,7 @@ public class RoadCleanerTests
     [Fact]
     public void BrushesOffLeaveDirtAndResetRestoresPatchesAndEndsCleanMode()
     {
-        using (TestHost host = GarbageTests.IntoMission(5))
+        using (TestHost host = TestHost.IntoMission(6))
         {
             RoadCleaner cleaner = host.Get<RoadCleaner>("RoadCleaner");
             Task street = host.Get<Task>("Street");

@@ -74,7 +74,7 @@ public class SceneryTests
     [Fact]
     public void DrivePanelSlidesInAndFadesOnceTheEngineRunsAgainAfterAVehicleChange()
     {
-        using (TestHost host = GarbageTests.IntoMission(1))
+        using (TestHost host = TestHost.IntoMission(2))
         {
             Transform drive = host.Find("DriveUI").transform;
             UIPanel panel = host.Get<UIPanel>("DriveUI/Panel");
@@ -113,7 +113,7 @@ public class SceneryTests
     [Fact]
     public void BillboardAndDirtBuildTheirQuads()
     {
-        using (TestHost host = GarbageTests.IntoMission(5))
+        using (TestHost host = TestHost.IntoMission(6))
         {
             Billboard billboard = host.Get<Billboard>("Billboard");
             Mesh mesh = host.Get<MeshFilter>("Billboard").mesh;

@@ -27,7 +27,32 @@ public class TestHost : Host, IDisposable
     /// <summary>Starts the example again on the same PlayerPrefs file, as a second run would.</summary>
     public void Restart() { Start(); }
 
+    public GameObject Find(string name)
+    {
+        string error;
+        return Find(name, out error);
+    }
+
     public T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
+
+    /// <summary>
+    /// Marks the missions before it done (as a saved game), continues into it and starts its task,
+    /// the tasks before that marked done.
+    /// </summary>
+    public static TestHost IntoMission(int number, int task = 0)
+    {
+        TestHost host = new TestHost();
+        for (int i = 1; i < number; i++) PlayerPrefs.SetInt("Mission" + i + ".Sucessed", 1);
+        PlayerPrefs.Save();
+        host.Restart();
+        host.Run("wait 9", "click ContinueButton", "click AcceptButton", "click OkButton", "click OkButton", "wait 2");
+        for (int i = 0; i < task; i++)
+        {
+            host.Get<Mission>("Mission" + number).tasks[i].SetSuccessed();
+            host.Run("wait 2.1", "click OkButton", "wait 2");
+        }
+        return host;
+    }
 
     /// <summary>The success window of the mission, with the unlocked vehicle's icon, the unlock and the save.</summary>
     public void AssertMissionSucceeded(string mission, VehicleType unlocked)

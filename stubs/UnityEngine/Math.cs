@@ -66,10 +66,11 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
+        /// <summary>Equal when the points lie within a hundred-thousandth of a unit of each other.</summary>
+        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
         public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+        public override int GetHashCode() { return HashCode.Combine(x, y, z); }
         public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z); }
     }
 
@@ -163,7 +164,6 @@ namespace UnityEngine
             }
             return Normalize(q);
         }
-        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
         static Quaternion Normalize(Quaternion q)
         {
@@ -205,10 +205,11 @@ namespace UnityEngine
             return v + q.w * t + Vector3.Cross(u, t);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
+        /// <summary>Equal when the two unit quaternions point the same way up to rounding.</summary>
+        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1.0f - 1e-6f; }
         public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
         public override bool Equals(object o) { return o is Quaternion && this == (Quaternion)o; }
-        public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode(); }
+        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
         public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F3}, {1:F3}, {2:F3}, {3:F3})", x, y, z, w); }
     }
 
@@ -240,50 +241,48 @@ namespace UnityEngine
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0, length); }
-        public static float DeltaAngle(float current, float target)
+        /// <summary>t wrapped into [0, length).</summary>
+        public static float Repeat(float t, float length)
         {
-            float d = Repeat(target - current, 360);
-            if (d > 180) d -= 360;
-            return d;
+            float r = t % length;
+            return r < 0 ? (r + length) % length : r;
         }
+
+        /// <summary>The shortest signed turn in degrees from current to target, in [-180, 180).</summary>
+        public static float DeltaAngle(float current, float target) { return Repeat(target - current + 180, 360) - 180; }
+
+        /// <summary>From from to to along an ease-in, ease-out curve (3t^2 - 2t^3).</summary>
         public static float SmoothStep(float from, float to, float t)
         {
             t = Clamp01(t);
-            t = -2.0f * t * t * t + 3.0f * t * t;
-            return to * t + from * (1 - t);
+            return from + (to - from) * t * t * (3 - 2 * t);
         }
 
-        /// <summary>Critically damped spring toward target (as Unity's, with the frame's deltaTime).</summary>
+        /// <summary>
+        /// Follows target like a critically damped spring that settles in about smoothTime, over this
+        /// frame's deltaTime; it never passes the target.
+        /// </summary>
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Max(0.0001f, smoothTime);
-            float omega = 2.0f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1.0f / (1.0f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
-            float originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            change = Clamp(change, -maxChange, maxChange);
-            target = current - change;
-            float temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (originalTo - current > 0.0f == output > originalTo)
+            float dt = Time.deltaTime;
+            float rate = 2.0f / Max(smoothTime, 1e-4f);
+            float offset = current - target;
+            float decay = Exp(-rate * dt);
+            float push = (currentVelocity + rate * offset) * dt;
+            float next = target + (offset + push) * decay;
+            currentVelocity = (currentVelocity - rate * push) * decay;
+            if (offset != 0 && (next - target) * offset < 0)
             {
-                output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
+                next = target;
+                currentVelocity = 0;
             }
-            return output;
+            return next;
         }
+
+        /// <summary>SmoothDamp for angles in degrees, taking the shortest way round.</summary>
         public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
         {
-            target = current + DeltaAngle(current, target);
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime);
+            return SmoothDamp(current, current + DeltaAngle(current, target), ref currentVelocity, smoothTime);
         }
     }
 
@@ -329,8 +328,8 @@ namespace UnityEngine
     {
         Vector3 rayOrigin, rayDirection;
         public Ray(Vector3 origin, Vector3 direction) { rayOrigin = origin; rayDirection = direction.normalized; }
-        public Vector3 origin { get { return rayOrigin; } set { rayOrigin = value; } }
-        public Vector3 direction { get { return rayDirection; } set { rayDirection = value.normalized; } }
+        public Vector3 origin { get { return rayOrigin; } }
+        public Vector3 direction { get { return rayDirection; } }
     }
 
     /// <summary>Seedable random numbers (deterministic runs).</summary>
@@ -338,8 +337,6 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random(0);
         public static int seed { set { generator = new System.Random(value); } }
-        public static float value { get { return (float)generator.NextDouble(); } }
         public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
     }
 }

@@ -92,7 +92,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0; }
     }
 
     public class Mesh : Object

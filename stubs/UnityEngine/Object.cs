@@ -19,9 +19,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public abstract class PropertyAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
-
     public class Object
     {
         string objectName = "";
@@ -61,8 +58,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Object && this == (Object)o; }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-
-        public static void Destroy(Object obj) { DestroyImmediate(obj); }
 
         public static void DestroyImmediate(Object obj)
         {
@@ -199,9 +194,7 @@ namespace UnityEngine
             foreach (Transform child in objectTransform.Children()) child.gameObject.Collect(list, includeInactive);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
         /// <summary>Calls the method on every MonoBehaviour of this object (disabled ones too); nothing on an inactive object.</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -254,13 +247,10 @@ namespace UnityEngine
 
         public bool CompareTag(string t) { return owner.tag == t; }
         public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
         public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
     }
 
@@ -292,7 +282,6 @@ namespace UnityEngine
             return routine == null ? null : Engine.StartCoroutine(this, methodName, routine);
         }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, null, routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }

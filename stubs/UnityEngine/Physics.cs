@@ -198,10 +198,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public ContactPoint[] contacts;
-        public Vector3 relativeVelocity;
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public struct RaycastHit
@@ -210,13 +206,10 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Collider collider;
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
         class Pair
@@ -415,13 +408,9 @@ namespace UnityEngine
 
         static Collision MakeCollision(Collider mine, Collider other, Vector3 point, Vector3 normal)
         {
-            Rigidbody ra = mine.attachedRigidbody, rb = other.attachedRigidbody;
-            Vector3 va = ra != null ? ra.GetPointVelocity(point) : Vector3.zero;
-            Vector3 vb = rb != null ? rb.GetPointVelocity(point) : Vector3.zero;
             return new Collision
             {
                 collider = other,
-                relativeVelocity = va - vb,
                 contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = mine, otherCollider = other } }
             };
         }
@@ -438,10 +427,6 @@ namespace UnityEngine
         {
             return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
         }
-
-        public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(origin, direction, out hit, distance, DefaultRaycastLayers); }
 
         /// <summary>Nearest hit of an enabled collider on an active object in layerMask.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)

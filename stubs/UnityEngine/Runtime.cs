@@ -114,7 +114,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
         }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void DeleteAll() { Values.Clear(); }
 
