@@ -5,7 +5,7 @@ using Xunit;
 
 public class FlatbedTests
 {
-    static float Angle(TestHost host, string cover) { return Quaternion.Angle(Quaternion.identity, host.Find("Flatbed/" + cover).transform.localRotation); }
+    static float Angle(TestHost host, string cover) { return TestHost.Angle(host.Find("Flatbed/" + cover).transform.localRotation); }
 
     [Fact]
     public void CoversFoldOpenInTwoSecondsAndCloseOverTheHeldCrate()

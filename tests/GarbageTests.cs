@@ -52,16 +52,16 @@ public class GarbageTests
             Assert.True(bin.position.y > stand.y + 0.6f, "lifted");
             Transform turn = host.Find(arm == "LeftButton" ? "Turn.L" : "Turn.R").transform;
             host.Run("wait 2.5");
-            Assert.Equal(150.0f, Quaternion.Angle(turn.localRotation, Quaternion.identity), 1);
+            Assert.Equal(150.0f, TestHost.Angle(turn.localRotation), 1);
             Assert.True(host.Find("Bin-1/Full").activeSelf);
             host.Run("wait 2.7");
-            Assert.Equal(150.0f, Quaternion.Angle(turn.localRotation, Quaternion.identity), 1);
+            Assert.Equal(150.0f, TestHost.Angle(turn.localRotation), 1);
             host.Run("wait 0.3");
             Assert.True(host.Find("Bin-1/Empty").activeSelf, "emptied after 3 s tipped");
             Assert.False(host.Find("Bin-1/Full").activeSelf);
-            Assert.True(Quaternion.Angle(turn.localRotation, Quaternion.identity) < 150.0f, "lowering");
+            Assert.True(TestHost.Angle(turn.localRotation) < 150.0f, "lowering");
             host.Run("wait 3.5");
-            Assert.Equal(0.0f, Quaternion.Angle(turn.localRotation, Quaternion.identity), 1);
+            Assert.Equal(0.0f, TestHost.Angle(turn.localRotation), 1);
             Assert.True(host.Find(arm).activeSelf);
             Assert.Equal(arm, Arm(host, "Bin-1"));
 

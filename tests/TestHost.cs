@@ -33,6 +33,9 @@ public class TestHost : Host, IDisposable
         return Find(name, out error);
     }
 
+    /// <summary>How far in degrees the rotation turns away from none.</summary>
+    public static float Angle(Quaternion q) { return 2 * Mathf.Atan2(new Vector3(q.x, q.y, q.z).magnitude, Mathf.Abs(q.w)) * Mathf.Rad2Deg; }
+
     public T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
 
     /// <summary>

@@ -13,7 +13,6 @@ namespace UnityEngine
         public float mass = 1.0f;
         public float drag;
         public float angularDrag = 0.05f;
-        public bool useGravity = true;
         public bool isKinematic;
         public Vector3 velocity;
         public Vector3 angularVelocity;
@@ -102,7 +101,7 @@ namespace UnityEngine
             Vector3 com = centerOfMass;
             Vector3 comWorld = transform.position + r * com;
 
-            velocity += (force / mass + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
+            velocity += (force / mass + Physics.gravity) * dt;
             velocity *= Mathf.Clamp01(1.0f - drag * dt);
 
             Vector3 inertia = inertiaTensor;
