@@ -1,5 +1,6 @@
 // The example's start: reads commands from standard input, one a line, echoes each and prints
-// what it shows; ends at the end of input or when the game quits, and writes PlayerPrefs.
+// what it shows; ends when the game quits (which writes PlayerPrefs) or at the end of input,
+// where it writes them itself.
 using System;
 
 public static class Program
@@ -16,6 +17,6 @@ public static class Program
             if (output.Length > 0) Console.WriteLine(output);
         }
         if (host.Quit) Console.WriteLine("(game quit)");
-        UnityEngine.PlayerPrefs.Save();
+        else UnityEngine.PlayerPrefs.Save();
     }
 }

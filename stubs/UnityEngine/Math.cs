@@ -318,10 +318,9 @@ namespace UnityEngine
 
     public struct Ray
     {
-        Vector3 rayOrigin, rayDirection;
-        public Ray(Vector3 origin, Vector3 direction) { rayOrigin = origin; rayDirection = direction.normalized; }
-        public Vector3 origin { get { return rayOrigin; } }
-        public Vector3 direction { get { return rayDirection; } }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 origin { get; }
+        public Vector3 direction { get; }
     }
 
     /// <summary>Seedable random numbers (deterministic runs).</summary>
