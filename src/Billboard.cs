@@ -47,6 +47,12 @@ public class Billboard : MonoBehaviour
 		meshRenderer.receiveShadows    = false;
 		meshRenderer.sharedMaterial    = material;
 		
+		// The mesh of an earlier call is released before a new one is built.
+		if (meshFilter.sharedMesh != null)
+		{
+			DestroyImmediate(meshFilter.sharedMesh);
+		}
+
 		Mesh			                  mesh = new Mesh();
 		mesh.name            = gameObject.name;
 		meshFilter.mesh    = mesh;

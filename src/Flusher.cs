@@ -412,7 +412,7 @@ public class Flusher : GameVehicle
             vehicleUI.workUI.SetActive(true);
         }
 
-        if ((flusherFlags & Flag.Tube) == Flag.Tube)
+        if ((flusherFlags & Flag.Tube) != Flag.Tube)
         {
             if (!uiTurnAndMove.activeSelf)
             {
@@ -466,6 +466,11 @@ public class Flusher : GameVehicle
         if (vehicleUI.workUI.activeSelf)
         {
             vehicleUI.workUI.SetActive(false);
+        }
+
+        if (soundTubeSource != null && soundTubeSource.isPlaying)
+        {
+            soundTubeSource.Stop();
         }
 
         if (soundFlusherSource.isPlaying)

@@ -220,11 +220,12 @@ public class Forklift : GameVehicle
 			    bodyCollider2 != contact.otherCollider  && bodyCollider2 != contact.thisCollider) 
 			{
 			 	// Negated so that a contact pushing down on the fork gives +1, matching upward
-			 	// lift speed (for example, a ceiling above the fork while lifting).
+			 	// lift speed (for example, a ceiling above the fork while lifting). A sideways
+			 	// contact has no vertical part and blocks neither direction.
 			 	float dot  = - Vector3.Dot(Vector3.up, contact.normal);
 				float sign = Mathf.Sign(dot);
 
-				if (sign == Mathf.Sign(liftSpeed)) 
+				if (dot != 0.0f && sign == Mathf.Sign(liftSpeed)) 
 				{
 				 	liftCollisionTimer = 1.0f;
 					liftCollisionSign  = sign;

@@ -18,8 +18,8 @@ public class GameVehicle : StorableObject
     GameObject vehicleCameraTarget = null;
 
     /// <summary>
-    /// Remembers the target even when it is one of the listed cameras, in which case the global
-    /// camera is left as it is.
+    /// A target that is one of the listed cameras changes nothing, so camera cycling still
+    /// returns to the vehicle's own target.
     /// </summary>
     protected void ChangeCameraTarget(GameObject target)
     {
@@ -32,8 +32,8 @@ public class GameVehicle : StorableObject
         }
         if (!found) {
             GameManager.ChangeCameraTarget(target);
+            vehicleCameraTarget = target;
         }
-        vehicleCameraTarget = target;
     }
 
     /// <summary>

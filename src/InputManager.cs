@@ -40,7 +40,7 @@ public class InputManager : MonoBehaviour
                 touches[count++] = touch;
                 // Only two slots exist, so collecting stops before a third touch would overflow
                 // the array.
-                if (count > 2) {
+                if (count == 2) {
                     break;
                 }
             }

@@ -131,6 +131,7 @@ static class Pacejka
         /* compute B */
         float Bdenom = (aligningValues[1] * df2 + aligningValues[2] * force) * grip;
         float Bexp = (aligningValues[3] * df2 + aligningValues[4] * force) * (1.0f - aligningValues[6] * Mathf.Abs(inclination)) * Mathf.Exp(-aligningValues[5] * force);
+        if (Bdenom == 0.0f) { return 0.0f; }
         float B = Bexp / (aligningValues[0] * Bdenom);
 
         /* compute S curvature shift */

@@ -321,8 +321,8 @@ using System;
 			
 			this.vehicleTransform = this.transform;
 			
-			// Falls back to a child named "COM". StartVehicle reads its localPosition, so one of
-			// the two must exist.
+			// Falls back to a child named "COM". Without either, StartVehicle keeps the center of
+			// mass that the rigidbody calculates from the colliders.
 			if (this.centerOfMass == null)
 				this.centerOfMass = this.vehicleTransform.FindChild ("COM");
 			
@@ -481,10 +481,11 @@ using System;
 				Debug.LogWarning ("Vehicle: rear right wheel not assigned " + " (" + this.transform.name + ")");
 			
 			// set center of mass to rigidbody
-			this.rigidbody.centerOfMass = this.centerOfMass.localPosition;
+			if (this.centerOfMass != null)
+				this.rigidbody.centerOfMass = this.centerOfMass.localPosition;
 			
 			// cache local z position of center of mass for weight calculation
-			this.centerOfMassLocalZPosition = this.centerOfMass.localPosition.z;
+			this.centerOfMassLocalZPosition = this.rigidbody.centerOfMass.z;
 			
 			// brakes and handbrake
 			// wheel brake frictions need to be set (we assume that the inspector values are meant as vehicle totals and ignore any initially set values on the individual wheels)
@@ -1221,6 +1222,18 @@ using System;
 			}
 
 
+			this.brakeSmooth = Mathf.Clamp01 (this.brakeSmooth);
+			this.steeringSmooth = Mathf.Clamp (this.steeringSmooth, -1.0f, 1.0f);
+			
+			// apply safe input to wheels
+			foreach (Wheel wheel in this.wheels) {
+				// While ABS is active, the brake input is left to ApplyAntiLockSystem.
+				if (!this.antiLockSystem || !(this.velocity > Vehicle.antiLockSystemMinVelocity) || !(brakeValue > 0.0f))
+					wheel.brakeInput = this.brakeSmooth;
+				wheel.handbrakeInput = this.handbrakeInput;
+				wheel.steeringInput = this.steeringSmooth;
+			}
+
 			// wheel slip / skid control
 			if (this.tractionControl && this.finalRatio > 0.0f && this.clutch.position >= 0.9f && powerWheelGrounded && this.throttleSmooth > this.idleThrottle && this.velocity > Vehicle.tractionControlMinVelocity) {
 				this.ApplyTractionControl (ref maxThrottle);
@@ -1238,18 +1251,6 @@ using System;
 				this.throttleSmooth = this.throttleValue;
 			else
 				this.throttleSmooth = Mathf.Clamp (this.throttleSmooth, this.idleThrottle, this.gearRatios[this.gearCurrent] > 0.0f ? maxThrottle : 1.0f);
-
-			this.brakeSmooth = Mathf.Clamp01 (this.brakeSmooth);
-			this.steeringSmooth = Mathf.Clamp (this.steeringSmooth, -1.0f, 1.0f);
-			
-			// apply safe input to wheels
-			foreach (Wheel wheel in this.wheels) {
-				// While ABS is active, the brake input is left to ApplyAntiLockSystem.
-				if (!this.antiLockSystem || !(this.velocity > Vehicle.antiLockSystemMinVelocity) || !(brakeValue > 0.0f))
-					wheel.brakeInput = this.brakeSmooth;
-				wheel.handbrakeInput = this.handbrakeInput;
-				wheel.steeringInput = this.steeringSmooth;
-			}
 		}
 
 		private void ApplyAntiLockSystem ()

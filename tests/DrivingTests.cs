@@ -71,4 +71,23 @@ public class DrivingTests
             Assert.True(rear.compression > 0 && rear.compression < 0.3f);
         }
     }
+
+    [Fact]
+    public void StabilityControlBrakesAFrontWheelWhenTheFlatbedSkids()
+    {
+        using (TestHost host = new TestHost())
+        {
+            host.Run(IntoDriveTask);
+            Vehicle flatbed = host.Get<Vehicle>("Flatbed");
+            Wheel left = host.Get<Wheel>("Flatbed/Wheel-FL"), right = host.Get<Wheel>("Flatbed/Wheel-FR");
+            host.Run("slide DriveSlider 1", "wait 8", "slide SteerSlider 1");
+            float brake = 0;
+            for (int i = 0; i < 60; i++)
+            {
+                host.Run("wait 0.05");
+                brake = Mathf.Max(brake, Mathf.Max(left.brakeInput, right.brakeInput));
+            }
+            Assert.True(brake > 0.2f, "braked: " + brake);
+        }
+    }
 }

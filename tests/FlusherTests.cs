@@ -85,6 +85,11 @@ public class FlusherTests
             Assert.Equal(-0.88f, host.Find("Tube1/Tube2").transform.localPosition.z, 3);
             Assert.Equal(-0.3f, host.Find("TubeEnd").transform.localPosition.z, 3);
             Assert.StartsWith("refused", host.Run("slide CrossSlider -1 -1"));
+            AudioSource tubeSound = System.Array.Find(host.Find("Flusher").GetComponents<AudioSource>(), s => s.clip.name == "Flusher-Tube");
+            Assert.True(tubeSound.isPlaying);
+            host.Run("click VehicleButton", "click FlatbedItem", "wait 1");
+            Assert.False(tubeSound.isPlaying, "switched away while the tube is held out");
+            host.Run("click VehicleButton", "click FlusherItem", "wait 1");
 
             Retract(host);
             Assert.True(host.Get<Flusher>("Flusher").driveMode);

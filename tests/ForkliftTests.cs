@@ -78,7 +78,7 @@ public class ForkliftTests
     }
 
     [Fact]
-    public void ObstacleUnderForkStopsLoweringButNotLifting()
+    public void ObstacleUnderForkStopsLoweringButNotLiftingAndAWallBesideItStopsNeither()
     {
         using (TestHost host = TestHost.IntoMission(2))
         {
@@ -93,6 +93,15 @@ public class ForkliftTests
             Assert.InRange(stopped, 0.8f, 0.9f);
             host.Run("slide LiftSlider 1", "wait 0.5");
             Assert.True(fork.position.y > stopped + 0.3f, "free to move away upwards");
+
+            // touches the fork's tip, but not the trigger below it
+            host.Run("slide LiftSlider 0");
+            GameObject wall = new GameObject("Wall");
+            wall.transform.position = fork.TransformPoint(new Vector3(0, 1.5f, 1.44f));
+            wall.AddComponent<BoxCollider>().size = new Vector3(0.6f, 3.0f, 0.6f);
+            float beside = fork.position.y;
+            host.Run("slide LiftSlider 1", "wait 0.5");
+            Assert.True(fork.position.y > beside + 0.3f, "lifts along the wall");
         }
     }
 }

@@ -79,6 +79,8 @@ public class GameUiTests
 
             host.Run("slide DriveSlider 0", "wait 4");
             float distance = CameraOffset(host).magnitude;
+            // a third finger resting on the screen leaves the pinch to the first two
+            UICamera.SetTouch(2, new Vector2(10, 10), Vector2.zero);
             host.Run("pinch 200", "pinch 200", "wait 1");
             float closer = CameraOffset(host).magnitude;
             Assert.True(closer < distance - 0.5f, distance + " -> " + closer);

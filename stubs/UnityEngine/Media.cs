@@ -106,6 +106,7 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
+        public Mesh sharedMesh { get { return mesh; } }
     }
 
     public class Renderer : Component
