@@ -78,7 +78,6 @@ public class DrivingTests
         using (TestHost host = new TestHost())
         {
             host.Run(IntoDriveTask);
-            Vehicle flatbed = host.Get<Vehicle>("Flatbed");
             Wheel left = host.Get<Wheel>("Flatbed/Wheel-FL"), right = host.Get<Wheel>("Flatbed/Wheel-FR");
             host.Run("slide DriveSlider 1", "wait 8", "slide SteerSlider 1");
             float brake = 0;
