@@ -35,12 +35,12 @@ public static class Extension
     /// </summary>
     public static float Round(float value, int precision)
     {
-        int temp = 1;
+        int scale = 1;
         for (int i = 1; i <= precision; i++)
         {
-            temp *= 10;
+            scale *= 10;
         }
-        return Mathf.Round(value * temp) / temp;
+        return Mathf.Round(value * scale) / scale;
     }
 
     public static Vector3 RotateAroundRightAxis(Vector3 point, Vector3 pivot, float angle)

@@ -25,14 +25,14 @@ static class Pacejka
 
         for (int i = 0; i < 20; i++) // calculate ideal slip at forces between 0.5 and 10.0 with a step of 0.5
         {
-            float force = (i + 1) * 0.5f;
+            float load = (i + 1) * 0.5f;
 
             float longforce = 0.0f;
             // Keeps the slip with the largest positive force. If no slip gives a force above 0,
             // the entry stays 0.
             for (float slip = -2.0f; slip < 2.0f; slip += 0.01f) // calculate ideal slip ratio
             {
-                float l = CalculateLongitudinalForce(force, slip, 1.0f);
+                float l = CalculateLongitudinalForce(load, slip, 1.0f);
                 if (l > longforce)
                 {
                     idealSlipRatio[i] = slip;
@@ -44,7 +44,7 @@ static class Pacejka
             // Uses grip 1 and no inclination or velocity, so the table ignores surface and camber.
             for (float slip = -20.0f; slip < 20.0f; slip += 0.1f) // calculate ideal slip angle
             {
-                float l = CalculateLateralForce(force, slip, 1.0f, 0.0f, 0.0f);
+                float l = CalculateLateralForce(load, slip, 1.0f, 0.0f, 0.0f);
                 if (l > latforce)
                 {
                     idealSlipAngle[i] = slip;
@@ -79,20 +79,20 @@ static class Pacejka
         }
     }
 
-    public static float CalculateLongitudinalForce(float force, float slipRatio, float grip)
+    public static float CalculateLongitudinalForce(float load, float slipRatio, float grip)
     {
-        float df2 = force * force;
+        float df2 = load * load;
 
         /* compute B */
-        float Bdenom = (longitudinalValues[1] * df2 + longitudinalValues[2] * force) * grip;
-        float Bexp = (longitudinalValues[3] * df2 + longitudinalValues[4] * force) * Mathf.Exp(-longitudinalValues[5] * force);
+        float Bdenom = (longitudinalValues[1] * df2 + longitudinalValues[2] * load) * grip;
+        float Bexp = (longitudinalValues[3] * df2 + longitudinalValues[4] * load) * Mathf.Exp(-longitudinalValues[5] * load);
         // A load of 0 or a grip of 0 makes Bdenom zero, so the function returns 0 rather than
         // dividing by zero.
         if (Bdenom == 0.0f) { return 0.0f; }
         float B = Bexp / (longitudinalValues[0] * Bdenom);
 
         /* compute S curvature shift */
-        float S = (longitudinalValues[6] * df2 + longitudinalValues[7] * force + longitudinalValues[8]);
+        float S = (longitudinalValues[6] * df2 + longitudinalValues[7] * load + longitudinalValues[8]);
 
         /* compute longitudinal force */
         float t = slipRatio * 100.0f;
@@ -101,21 +101,21 @@ static class Pacejka
         return Bdenom * Mathf.Sin(longitudinalValues[0] * Extension.PseudoAtan(B_t - S * (B_t - Extension.PseudoAtan(B_t))));
     }
 
-    public static float CalculateLateralForce(float force, float slipAngle, float grip, float inclination, float longitudinalAbsoluteVelocity)
+    public static float CalculateLateralForce(float load, float slipAngle, float grip, float inclination, float longitudinalAbsoluteVelocity)
     {
-        float df2 = force * force;
+        float df2 = load * load;
 
         /* compute B */
-        float Bdenom = (lateralValues[1] * df2 + lateralValues[2] * force) * grip;
-        float Bexp = lateralValues[3] * Mathf.Sin(2.0f * Extension.PseudoAtan(force / lateralValues[4])) * (1.0f - lateralValues[5] * Mathf.Abs(inclination));
+        float Bdenom = (lateralValues[1] * df2 + lateralValues[2] * load) * grip;
+        float Bexp = lateralValues[3] * Mathf.Sin(2.0f * Extension.PseudoAtan(load / lateralValues[4])) * (1.0f - lateralValues[5] * Mathf.Abs(inclination));
         if (Bdenom == 0.0f) { return 0.0f; }
         float B = Bexp / (lateralValues[0] * Bdenom);
 
         /* compute S curvature shift */
-        float S = (lateralValues[6] * force + lateralValues[7]);
+        float S = (lateralValues[6] * load + lateralValues[7]);
 
         /* compute camber force shift */
-        float Sv = -lateralValues[11] * force * Mathf.Abs(inclination * Mathf.Clamp(longitudinalAbsoluteVelocity * 100.0f, 0f, 1f)) + lateralValues[12] * force + lateralValues[13];
+        float Sv = -lateralValues[11] * load * Mathf.Abs(inclination * Mathf.Clamp(longitudinalAbsoluteVelocity * 100.0f, 0f, 1f)) + lateralValues[12] * load + lateralValues[13];
 
         float t = slipAngle;
 
@@ -124,21 +124,21 @@ static class Pacejka
         return Bdenom * Mathf.Sin(lateralValues[0] * Extension.PseudoAtan(B_t - S * (B_t - Extension.PseudoAtan(B_t)))) + Sv;
     }
 
-    public static float CalculateAligningForce(float force, float slipAngle, float grip, float inclination)
+    public static float CalculateAligningForce(float load, float slipAngle, float grip, float inclination)
     {
-        float df2 = force * force;
+        float df2 = load * load;
 
         /* compute B */
-        float Bdenom = (aligningValues[1] * df2 + aligningValues[2] * force) * grip;
-        float Bexp = (aligningValues[3] * df2 + aligningValues[4] * force) * (1.0f - aligningValues[6] * Mathf.Abs(inclination)) * Mathf.Exp(-aligningValues[5] * force);
+        float Bdenom = (aligningValues[1] * df2 + aligningValues[2] * load) * grip;
+        float Bexp = (aligningValues[3] * df2 + aligningValues[4] * load) * (1.0f - aligningValues[6] * Mathf.Abs(inclination)) * Mathf.Exp(-aligningValues[5] * load);
         if (Bdenom == 0.0f) { return 0.0f; }
         float B = Bexp / (aligningValues[0] * Bdenom);
 
         /* compute S curvature shift */
-        float S = (aligningValues[7] * df2 + aligningValues[8] * force + aligningValues[9]) * (1.0f - aligningValues[10] * Mathf.Abs(inclination));
+        float S = (aligningValues[7] * df2 + aligningValues[8] * load + aligningValues[9]) * (1.0f - aligningValues[10] * Mathf.Abs(inclination));
 
         /* compute camber force shift */
-        float Sv = (aligningValues[14] * df2 + aligningValues[15] * force) * inclination + aligningValues[16] * force + aligningValues[17];
+        float Sv = (aligningValues[14] * df2 + aligningValues[15] * load) * inclination + aligningValues[16] * load + aligningValues[17];
 
         float t = slipAngle;
 

@@ -115,8 +115,8 @@ using System;
 		[NonSerialized] public float transitionDamperVelocity		= 0.3f;
 		[NonSerialized] public float frontRearWeightRepartition		= 0.5f;
 		/// <summary>
-		/// Base rate is 50 fixed steps per second. At 100 steps per second fixedTimeStep is 0.5 and
-		/// this value is 2.
+		/// Base rate is 50 fixed steps per second. At 100 steps per second fixedTimeStep is 2 and
+		/// this value is 0.5.
 		/// </summary>
 		[NonSerialized] public float inverseFixedTimeStep			= 1.0f;
 		[NonSerialized] public float fixedTimeStep					= 1.0f;
@@ -576,48 +576,48 @@ using System;
 			
 			// COG compensation for steering helper
 			float weightSteerTime = this.vehicleBody.mass * -Physics.gravity.y * Vehicle.steerTime; // calculate max "weight torque" in N for a given steerTime value (if the car would be steered for steerTime it would roll with vehicleRigidbody.mass in kg to a force of vehicleRigidbody.mass * -physics.gravity.y * steerTime)
-			float weightDistribution1;
-			float weightDistribution2;
+			float frontCogWeight;
+			float rearCogWeight;
 			if (this.centerOfMassLocalZPosition > 0.0f) { // bigger surface at the front
 				// Both branches use the same formula. A COG at z = 0.1 gives 1.1 and 0.9; a COG at
 				// z = -0.1 gives 0.9 and 1.1.
-				weightDistribution1 = weightSteerTime * (1.0f + this.centerOfMassLocalZPosition);
-				weightDistribution2 = weightSteerTime * (1.0f - this.centerOfMassLocalZPosition);
+				frontCogWeight = weightSteerTime * (1.0f + this.centerOfMassLocalZPosition);
+				rearCogWeight = weightSteerTime * (1.0f - this.centerOfMassLocalZPosition);
 			}
 			else { // bigger surface at the rear
-				weightDistribution1 = weightSteerTime * (1.0f + this.centerOfMassLocalZPosition); // centerOfMassLocalZPosition value is negative -> (1 - 0.1) -> 0.9 (front)
-				weightDistribution2 = weightSteerTime * (1.0f - this.centerOfMassLocalZPosition); // and (1 + 0,1) -> 1.1 (rear)
+				frontCogWeight = weightSteerTime * (1.0f + this.centerOfMassLocalZPosition); // centerOfMassLocalZPosition value is negative -> (1 - 0.1) -> 0.9 (front)
+				rearCogWeight = weightSteerTime * (1.0f - this.centerOfMassLocalZPosition); // and (1 + 0,1) -> 1.1 (rear)
 			}
-			float weightSteerTimeFrontRearRepartition;
+			float loadFrontRearRatio;
 			// This is a front to rear load ratio (not a share), and it falls back to 0 when the
 			// rear carries nothing.
 			if (rearWheelForces != 0.0f) {
-				weightSteerTimeFrontRearRepartition = frontWheelForces / rearWheelForces;
+				loadFrontRearRatio = frontWheelForces / rearWheelForces;
 			}
 			else {
-				weightSteerTimeFrontRearRepartition = 0.0f;
+				loadFrontRearRatio = 0.0f;
 			}
-			float weightSteerTimeShareAndDistribution;
-			if (weightDistribution2 != 0.0f) {
-				weightSteerTimeShareAndDistribution = weightDistribution1 / weightDistribution2;
+			float cogFrontRearRatio;
+			if (rearCogWeight != 0.0f) {
+				cogFrontRearRatio = frontCogWeight / rearCogWeight;
 			}
 			else {
-				weightSteerTimeShareAndDistribution = 0.0f;
+				cogFrontRearRatio = 0.0f;
 			}
 			// Moves the ratio a quarter of the way toward 1. Worked example: 1.2 becomes 1.2 +
 			// 0.25 * (1 - 1.2) = 1.15.
-			float weightSteerTimeShareAndDistribution2 = weightSteerTimeShareAndDistribution + Vehicle.steerTime * (1.0f - weightSteerTimeShareAndDistribution);
-			float weightSteerTimeShareAndDistributionAndRepartition;
+			float targetFrontRearRatio = cogFrontRearRatio + Vehicle.steerTime * (1.0f - cogFrontRearRatio);
+			float ratioDeviation;
 			// Absolute difference between the measured load ratio and the COG-based ratio.
-			if (weightSteerTimeFrontRearRepartition < weightSteerTimeShareAndDistribution2) {
-				weightSteerTimeShareAndDistributionAndRepartition = weightSteerTimeShareAndDistribution2 - weightSteerTimeFrontRearRepartition;
+			if (loadFrontRearRatio < targetFrontRearRatio) {
+				ratioDeviation = targetFrontRearRatio - loadFrontRearRatio;
 			}
 			else {
-				weightSteerTimeShareAndDistributionAndRepartition = weightSteerTimeFrontRearRepartition - weightSteerTimeShareAndDistribution2;
+				ratioDeviation = loadFrontRearRatio - targetFrontRearRatio;
 			}
 			// The helper factor falls as the measured load ratio departs from the COG-based one.
 			// It is kept between steerTime (0.25) and 1.
-			this.factor = Mathf.Clamp (weightSteerTimeShareAndDistribution2 - weightSteerTimeShareAndDistributionAndRepartition, Vehicle.steerTime, 1.0f);
+			this.factor = Mathf.Clamp (targetFrontRearRatio - ratioDeviation, Vehicle.steerTime, 1.0f);
 		}
 		//END_OF_VEHICLE_METHODS_________________________________________________________________________
 		
@@ -631,7 +631,7 @@ using System;
 		private void StartDrivetrain ()
 		{
 			// setup engine
-			float maxOmega = this.engineMaxPowerRPM * 0.10471976f; // "2 * PI / 60" - calculate max engine speed in radians per second at max rpm from rpm: "Revolutions Per Minute" -> rad/sec
+			float maxOmega = this.engineMaxPowerRPM * VehicleConst.kRpmToAngularVelocity; // calculate max engine speed in radians per second at max rpm from rpm: "Revolutions Per Minute" -> rad/sec
 			this.inverseMaxPowerVelocity = 1.0f / maxOmega;
 			// This torque at max power RPM is the scale for CalculateEngineFrictionTorque, so it
 			// must be set before any friction is computed below.
@@ -676,21 +676,21 @@ using System;
 				this.shiftTime = 0.5f;
 			
 			// calculate engine rotational roll-off value to avoid engine stalling
-			float frictionOmega = this.CalculateEngineFrictionTorque (this.engineMinRPM);
-			float engineOmega = this.CalculateEngineTorque (this.engineMinRPM);
+			float idleFrictionTorque = this.CalculateEngineFrictionTorque (this.engineMinRPM);
+			float idleEngineTorque = this.CalculateEngineTorque (this.engineMinRPM);
 			this.idleThrottle = 0.0f;
 			// Searches in 0.0001 steps (at most 10000 loops) for the smallest throttle whose idle
 			// torque covers the friction at idle RPM. If none is found it ends at 1.
 			while (this.idleThrottle < 1.0f) {
-				if (engineOmega * this.idleThrottle >= frictionOmega)
+				if (idleEngineTorque * this.idleThrottle >= idleFrictionTorque)
 					break;
 				this.idleThrottle += 0.0001f; // calculate inverse full-throttle to engine rotational friction ratio to keep the engine running
 			}
 			this.idleMinThrottle = this.idleThrottle;
 			
 			// calculate max and min from rpm to rotational engine speed
-			this.engineMaxAngularVelocity = this.engineMaxRPM * 0.10471976f; // "(2 * Mathf.PI) / 60" = 0.1047197551196597746154214461093167628065723133125035272555695016324810850
-			this.engineMinAngularVelocity = this.engineMinRPM * 0.10471976f; 
+			this.engineMaxAngularVelocity = this.engineMaxRPM * VehicleConst.kRpmToAngularVelocity;
+			this.engineMinAngularVelocity = this.engineMinRPM * VehicleConst.kRpmToAngularVelocity; 
 			
 			// The car starts with the clutch fully open.
 			this.DisengageClutch ();
@@ -714,22 +714,22 @@ using System;
 			}
 
 			// km/h * 0.2777 gives about m/s, used for the below-3 m/s downshift to first.
-			float absoluteShortLocalVelocity = Mathf.Abs (this.localVelocity * 0.2777f);
+			float absoluteLocalVelocityMs = Mathf.Abs (this.localVelocity * 0.2777f);
 
 			// get resulting velocity from all powered wheels
 			float wheelsVelocity = 0.0f;
-			float wheelReverseTorque = 0.0f;
-			float wheelDrivetrainInertia = 0.0f;
+			float wheelsImpulse = 0.0f;
+			float wheelsInertia = 0.0f;
 			for (int i = 0; i < this.poweredWheels.Length; i ++) {
 				wheelsVelocity += this.poweredWheels[i].angularVelocity;
-				wheelReverseTorque += this.poweredWheels[i].wheelImpulse;
-				wheelDrivetrainInertia += this.poweredWheels[i].wheelInertia;
+				wheelsImpulse += this.poweredWheels[i].wheelImpulse;
+				wheelsInertia += this.poweredWheels[i].wheelInertia;
 			}
 			// Average angular velocity of the powered wheels.
 			wheelsVelocity *= this.drivetrainFraction;
 
 			// calculate total drivetrain inertia by combining wheel inertia and general drivetrain inertia
-			float drivetrainInertiaTotal = this.drivetrainInertia + wheelDrivetrainInertia;
+			float drivetrainInertiaTotal = this.drivetrainInertia + wheelsInertia;
 			// Drivetrain speed seen from the engine side of the gearbox.
 			float differentialVelocity = this.differentialSpeed * this.finalRatio;
 
@@ -778,7 +778,7 @@ using System;
 				this.engineAngularVelocity = this.engineMinAngularVelocity;
 			}
 			// update the rpm
-			this.currentRpm = this.engineAngularVelocity * 9.549296f;
+			this.currentRpm = this.engineAngularVelocity * VehicleConst.kAngularVelocityToRpm;
 
 			float clutchDragImpulse = 0f;
 			// In neutral or with the clutch open, the wheels run free of the engine. The
@@ -793,7 +793,7 @@ using System;
 				this.vehicleBody.AddTorque (-(Vector3.forward * Mathf.Min (Mathf.Abs (engineTorque), 2000)) * Mathf.Sign (engineTorque));
 			} else { // if the clutch is partially placed in a gear and the engine speed it should be calculated with drag
 				// calculate the drag impulse according to the last angular velocity, engine, drivetrain and wheel inertia values
-				clutchDragImpulse = this.clutch.GetDragImpulse (this.engineAngularVelocity, differentialVelocity, this.engineInertia, drivetrainInertiaTotal, this.finalRatio, wheelReverseTorque, engineImpulse);
+				clutchDragImpulse = this.clutch.GetDragImpulse (this.engineAngularVelocity, differentialVelocity, this.engineInertia, drivetrainInertiaTotal, this.finalRatio, wheelsImpulse, engineImpulse);
 			}
 
 			// set velocities according to the full throttle / clutch settings when the max speed limit is off
@@ -801,33 +801,33 @@ using System;
 			if (maxSpeedLimitWentOff == false) {
 				// we update the angular velocity of the engine, by the engine torque - the last estimated drag impulse divided by the engine inertia
 				this.engineAngularVelocity += (engineImpulse - clutchDragImpulse) / this.engineInertia;   
-				this.differentialSpeed += (wheelReverseTorque + clutchDragImpulse * this.finalRatio) / drivetrainInertiaTotal;
+				this.differentialSpeed += (wheelsImpulse + clutchDragImpulse * this.finalRatio) / drivetrainInertiaTotal;
 			} else if (this.brakeValue > 0.0f) {
-				this.differentialSpeed += (wheelReverseTorque + clutchDragImpulse * this.finalRatio) / drivetrainInertiaTotal;
+				this.differentialSpeed += (wheelsImpulse + clutchDragImpulse * this.finalRatio) / drivetrainInertiaTotal;
 			}
 			// calculate the speed difference as a measure for the clutch analogous to the "handbrake" force (can be either positive or negative)
 			float clutchSpeedDifference = this.differentialSpeed - wheelsVelocity;
-			float clutchRatioPower = 0.0f;
-			float clutchRatioSlip = 0.0f;
+			float averageSlipRatio = 0.0f;
+			float averageIdealSlipRatio = 0.0f;
 			// Worked example: 5000 / (5 * 9.549) gives about 104.7 rad/s in default first gear.
-			float maxVelocityRPM = this.engineMaxRPM / (Mathf.Abs (this.finalRatio) * 9.549296f); // max wheel angular velocity (rad/sec) at engine max rpm
+			float maxWheelAngularVelocity = this.engineMaxRPM / (Mathf.Abs (this.finalRatio) * VehicleConst.kAngularVelocityToRpm); // max wheel angular velocity (rad/sec) at engine max rpm
 			// Drivetrain inertia reflected to each wheel: it grows with the ratio squared and
 			// vanishes when the clutch is open.
-			float sumDrivetrainInertia = this.drivetrainInertia * this.finalRatio * this.finalRatio * this.drivetrainFraction * this.clutch.position;
+			float drivetrainInertiaPerWheel = this.drivetrainInertia * this.finalRatio * this.finalRatio * this.drivetrainFraction * this.clutch.position;
 			float differentialLockSpeed = Vehicle.differentialLockCoefficient * Time.deltaTime;
 
 			// set the torque
 			foreach (Wheel wheel in this.poweredWheels) {
-				if (this.engineRevLimiter && wheel.angularVelocity > maxVelocityRPM)
-					wheel.angularVelocity = maxVelocityRPM;
-				wheel.drivetrainInertia = sumDrivetrainInertia;
+				if (this.engineRevLimiter && wheel.angularVelocity > maxWheelAngularVelocity)
+					wheel.angularVelocity = maxWheelAngularVelocity;
+				wheel.drivetrainInertia = drivetrainInertiaPerWheel;
 				wheel.angularVelocity += clutchSpeedDifference;
 				// Pulls each wheel toward the average powered-wheel speed, with a coefficient of
 				// 80 * 0.02 = 1.6 per step at 50 Hz.
 				wheel.lockingTorqueImpulse = (wheelsVelocity - wheel.angularVelocity) * differentialLockSpeed;
 				// calculate ratios of forward slip compared to ideal or best slip values, for traction control use
-				clutchRatioPower += wheel.slipRatio * this.drivetrainFraction;
-				clutchRatioSlip += wheel.slipIdealRatio * this.drivetrainFraction;
+				averageSlipRatio += wheel.slipRatio * this.drivetrainFraction;
+				averageIdealSlipRatio += wheel.slipIdealRatio * this.drivetrainFraction;
 			}
 
 			// clutch automatic engage check
@@ -853,20 +853,20 @@ using System;
 					if (this.shiftLastTime == 0.0f)
 						this.shiftLastTime = Time.time;
 					// declare a fractional value with the last gear shift time diff in seconds divided by the shift time in seconds
-					float timeSinceLastShift = (Time.time - this.shiftLastTime) / this.shiftTime;
+					float shiftProgress = (Time.time - this.shiftLastTime) / this.shiftTime;
 
 					// if the current fractional value is less than 1, the clutch is disengaged (controlled by the function... the engine can still produce independent rpm)
-					if (timeSinceLastShift < 1.0f)
+					if (shiftProgress < 1.0f)
 						this.DisengageClutch ();
 
-					// at the first third, set the current gear to neutral, set the current gear to the next gear
-					if (timeSinceLastShift >= 0.33f)
+					// after the first third, set the current gear to neutral, after two thirds to the next gear
+					if (shiftProgress >= 0.33f)
 						this.gearCurrent = this.gearNeutral;
-					if (timeSinceLastShift >= 0.66f)
+					if (shiftProgress >= 0.66f)
 						this.gearCurrent = this.gearNext;
 
 					// if at the end of the current fraction, we release the gear changing flag
-					if (timeSinceLastShift >= 1.0f && this.currentRpm < this.clutchEngageRPM)
+					if (shiftProgress >= 1.0f && this.currentRpm < this.clutchEngageRPM)
 						this.gearChanging = false;
 				}
 			} else { // if gear is not changing, last gear shift time is set to zero
@@ -877,7 +877,7 @@ using System;
 			if (this.shiftAutomatic) {
 				// re-enable shifting
 				if (!this.shiftCanAgain) {
-					// fractional value is equals to time diff divided by shift time, multiplied by 1.5
+					// fractional value is equals to time diff divided by 1.5 times the shift time
 					float fraction = Mathf.Clamp01 ((Time.time - this.shiftDelay) / (this.shiftTime + (this.shiftTime * 0.5f)));
 					if (fraction >= 1.0f) {
 						this.shiftCanAgain = true;
@@ -889,7 +889,7 @@ using System;
 					// if rpm is over the max acceptable rpm for shifting up, change the gear as such (only when closing clutch is down, and gears are in a legal value)
 					if (this.currentRpm >= this.shiftUpRPM) {
 							// check if the current gear value is a legal value and that the clutch is engaged at all
-							if (this.gearCurrent >= 0 && this.gearCurrent < this.gearRatios.Length - 1 && Mathf.Abs (clutchRatioPower / clutchRatioSlip) <= 1.0f && this.clutch.position != 0 && this.clutch.speedDiff < 50 && !this.clutch.engaging) {
+							if (this.gearCurrent >= 0 && this.gearCurrent < this.gearRatios.Length - 1 && Mathf.Abs (averageSlipRatio / averageIdealSlipRatio) <= 1.0f && this.clutch.position != 0 && this.clutch.speedDiff < 50 && !this.clutch.engaging) {
 								// shift only if shifting is allowed again and a powered wheel is grounded
 								// if this flag is set to false, the shifting delay kicks in (the shifting wont repeat until it is over. This for a super smooth shifting experience or, set to low them instantaneous)
 								if (this.shiftCanAgain && this.AnyPowerWheelGrounded ()) {
@@ -906,7 +906,7 @@ using System;
 					} else if (this.currentRpm <= this.shiftDownRPM && this.gearCurrent != this.gearFirst && this.gearCurrent != this.gearReverse && this.gearCurrent != this.gearNeutral && this.gearCurrent > 0 && this.gearCurrent < this.gearRatios.Length && this.clutch.position != 0 && (Mathf.Abs (this.clutch.speedDiff) < 50) && !this.clutch.engaging && this.shiftCanAgain && this.AnyPowerWheelGrounded ()) {
 						// the same shifting control logic as the shifting up
 						// but checking if the current gear value is a legal value and that the clutch is engaged at all
-						if (absoluteShortLocalVelocity < 3.0f)
+						if (absoluteLocalVelocityMs < 3.0f)
 							this.Shift (this.gearFirst);
 						else if (this.gearRatios[gearCurrent] > 0)
 							this.Shift (this.gearCurrent - 1);
@@ -956,11 +956,11 @@ using System;
 			else {
 				// Torque needed for the rated power at max power RPM. HP * 735.8 W / ω: 210 HP
 				// gives 154518 W / 418.9 rad/s, about 368.9 Nm.
-				float anglePower = this.engineMaxPower * 0.7358f * 1000.0f * this.inverseMaxPowerVelocity;
+				float ratedPowerTorque = this.engineMaxPower * VehicleConst.kCvToKw * 1000.0f * this.inverseMaxPowerVelocity;
 				// The denominator equals -(powerRPM - torqueRPM)^2. This makes the falling
 				// parabola pass through that torque exactly at max power RPM, so the two RPM
 				// values must differ.
-				float slope = (this.engineMaxTorque - anglePower) / (2.0f * this.engineMaxTorqueRPM * this.engineMaxPowerRPM - Extension.Sqr (this.engineMaxPowerRPM) - Extension.Sqr (this.engineMaxTorqueRPM)); // shape of the graph after max torque rpm
+				float slope = (this.engineMaxTorque - ratedPowerTorque) / (2.0f * this.engineMaxTorqueRPM * this.engineMaxPowerRPM - Extension.Sqr (this.engineMaxPowerRPM) - Extension.Sqr (this.engineMaxTorqueRPM)); // shape of the graph after max torque rpm
 				float reducedTorque = slope * Extension.Sqr (rpm - this.engineMaxTorqueRPM) + this.engineMaxTorque;
 				val = reducedTorque > 0.0f ? reducedTorque : 0.0f;
 			}
@@ -984,7 +984,7 @@ using System;
 		private void CalculateMaxTorque ()
 		{
 			float engineTorque;
-			float lastEngineTorque;
+			float nextEngineTorque;
 			float maxEngineTorque = 0.0f;
 			// Walks the net torque curve in 1 RPM steps and keeps the most recent value at which
 			// the net torque was still rising. The clutch capacity is 1.6 times that value,
@@ -993,11 +993,11 @@ using System;
 				
 				// forward intervals
 				engineTorque = this.CalculateEngineTorque(rpm) - this.CalculateEngineFrictionTorque(rpm);
-				lastEngineTorque = this.CalculateEngineTorque (rpm + 1) - this.CalculateEngineFrictionTorque (rpm + 1);
+				nextEngineTorque = this.CalculateEngineTorque (rpm + 1) - this.CalculateEngineFrictionTorque (rpm + 1);
 				
-				// but record the max one
-				if (lastEngineTorque > engineTorque) {
-					maxEngineTorque = lastEngineTorque;
+				// record it while the net torque still rises
+				if (nextEngineTorque > engineTorque) {
+					maxEngineTorque = nextEngineTorque;
 				}
 			}
 			this.clutch.maxTorque = Mathf.Round (maxEngineTorque * 1.6f);
@@ -1505,7 +1505,7 @@ using System;
 				this.soundTrottleSource.Play ();
 			}
 			// The engine begins at idle angular velocity, so the drivetrain starts from minRPM.
-			this.engineAngularVelocity = this.engineMinRPM * 0.10471976f; // ( 2 * Mathf.PI) / 60;
+			this.engineAngularVelocity = this.engineMinRPM * VehicleConst.kRpmToAngularVelocity;
 		}
 		
 		private void StartEngine ()
