@@ -85,14 +85,14 @@ public class GameManager : MonoBehaviour {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         Shader.WarmupAllShaders();
-        GameObject pathObject = GameObject.FindWithTag("Path");
+        GameObject pathObject = GameObject.FindWithTag(Tags.Path);
         pathManager = pathObject.GetComponent<PathManager>();
     }
 
     void Start()
     {
         // カメラを取得
-        GameObject cameraObject = GameObject.FindWithTag("MainCamera");
+        GameObject cameraObject = GameObject.FindWithTag(Tags.Camera);
         gameCamera = cameraObject.GetComponent<GameCamera>();
 
         // マップ関連
@@ -101,7 +101,7 @@ public class GameManager : MonoBehaviour {
         mapItemPoint2 = mapWindow.transform.FindChild("Point-2");
 
         // 車両を初期化
-        vehicleObjects = GameObject.FindGameObjectsWithTag("Vehicle");
+        vehicleObjects = GameObject.FindGameObjectsWithTag(Tags.Vehicle);
         StoreVehicles();
 
         // デモのミッションを絞る
@@ -165,9 +165,9 @@ public class GameManager : MonoBehaviour {
                 pickTime = Time.time;
                 Ray ray = gameCamera.camera.ScreenPointToRay(position);
                 RaycastHit hit;
-                if (Physics.Raycast(ray, out hit, 15.0f, 1 << 12))
+                if (Physics.Raycast(ray, out hit, 15.0f, 1 << Layers.Pick))
                 {
-                    if (hit.collider.CompareTag("Pick"))
+                    if (hit.collider.CompareTag(Tags.Pick))
                     {
                         GameObject targetObject = hit.collider.gameObject;
                         targetObject.SendMessage("OnPick", SendMessageOptions.DontRequireReceiver);
@@ -193,12 +193,12 @@ public class GameManager : MonoBehaviour {
         Transform startWindowTransform = startWindow.transform;
 
         // コンテニュボタン
-        GameObject startButton = startWindowTransform.FindChild("Panel/ContinueButton").gameObject;
-        startButton.SetActive(CanGameContinue());
+        GameObject continueButton = startWindowTransform.FindChild("Panel/ContinueButton").gameObject;
+        continueButton.SetActive(CanGameContinue());
 
         // スタートボタン
-        GameObject continueButton = startWindowTransform.FindChild("Panel/StartButton").gameObject;
-        continueButton.SetActive(true);
+        GameObject startButton = startWindowTransform.FindChild("Panel/StartButton").gameObject;
+        startButton.SetActive(true);
     }
 
     void Update()
@@ -387,8 +387,8 @@ public class GameManager : MonoBehaviour {
 
         foreach (GameObject targetObject in current.vehicleObjects)
         {
-            float distance = Vector3.SqrMagnitude(targetObject.transform.position - position);
-            if (distance < sqrDistance)
+            float targetSqrDistance = Vector3.SqrMagnitude(targetObject.transform.position - position);
+            if (targetSqrDistance < sqrDistance)
             {
                 secured = false;
                 break;
@@ -688,11 +688,8 @@ public class GameManager : MonoBehaviour {
         logoWindow.SetActive(false);
         backgroundWindow.SetActive(false);
         // スタートウィンドウのパネルにあるタイトルのデモ表示
-        GameObject window = startWindow;
-        Transform windowTransform = window.transform;
-        windowTransform.FindChild("Panel/Title/Free").gameObject.SetActive(demo);
+        startWindow.transform.FindChild("Panel/Title/Free").gameObject.SetActive(demo);
 
-        window.SetActive(true);
         startWindow.SetActive(true);
     }
 

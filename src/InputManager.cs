@@ -7,11 +7,11 @@ public class InputManager : MonoBehaviour
 {
     public delegate void CameraZoomHandler(float zoom);
     public delegate void CameraRotateHandler(float azm, float alt);
-    public delegate void CameraClick(Vector2 position);
+    public delegate void CameraClickHandler(Vector2 position);
     
     public static event CameraZoomHandler onCameraZoom;
     public static event CameraRotateHandler onCameraRotate;
-    public static event CameraClick onCameraClick;
+    public static event CameraClickHandler onCameraClick;
 
     UICamera.MouseOrTouch[] touches = new UICamera.MouseOrTouch[2];
     
@@ -84,16 +84,16 @@ public class InputManager : MonoBehaviour
 
                     Vector2 position1 = touch1.position;
                     Vector2 position2 = touch2.position;
-                    Vector2 distance1 = position1 - position2;
-                    Vector2 distance2 = (position1 - touch1.delta) - (position2 - touch2.delta);
+                    Vector2 currentSpan = position1 - position2;
+                    Vector2 previousSpan = (position1 - touch1.delta) - (position2 - touch2.delta);
                     
-                    distance1.x = distance1.x / Screen.width;
-                    distance1.y = distance1.y / Screen.height;
+                    currentSpan.x = currentSpan.x / Screen.width;
+                    currentSpan.y = currentSpan.y / Screen.height;
 
-			        distance2.x = distance2.x / Screen.width;
-			        distance2.y = distance2.y / Screen.height;
+			        previousSpan.x = previousSpan.x / Screen.width;
+			        previousSpan.y = previousSpan.y / Screen.height;
 
-			        float delta = distance1.sqrMagnitude - distance2.sqrMagnitude;
+			        float delta = currentSpan.sqrMagnitude - previousSpan.sqrMagnitude;
 			        float absDelta = Mathf.Abs(delta);
 
 			        if (absDelta > 0) {

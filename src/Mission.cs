@@ -144,9 +144,9 @@ public class Mission : MonoBehaviour {
         GameManager.ResetTweenScale(t, "Panel/ResetButton");
 		GameManager.ResetTweenScale(t, "Panel/Icon");
 
-        UILabel title = t.FindChild("Panel/Title").GetComponent<UILabel>() as UILabel;
+        UILabel title = t.FindChild("Panel/Title").GetComponent<UILabel>();
         title.text = failedTask.title;
-        UILabel label = t.FindChild("Panel/Desc").GetComponent<UILabel>() as UILabel;
+        UILabel label = t.FindChild("Panel/Desc").GetComponent<UILabel>();
         label.text = failedTask.fail;
         window.SetActive(true);
         GameManager.PlayFailSound();
@@ -159,12 +159,12 @@ public class Mission : MonoBehaviour {
         GameManager.ResetTweenScale(t, "Panel/OkButton");
 		GameManager.ResetTweenScale(t, "Panel/Icon");
 
-        UILabel title = t.FindChild("Panel/Title").GetComponent<UILabel>() as UILabel;
+        UILabel title = t.FindChild("Panel/Title").GetComponent<UILabel>();
         title.text = this.title;
-        UILabel label = t.FindChild("Panel/Desc").GetComponent<UILabel>() as UILabel;
+        UILabel label = t.FindChild("Panel/Desc").GetComponent<UILabel>();
         label.text = successedText;
 
-		UISprite icon = t.FindChild("Panel/UnlockIcon").GetComponent<UISprite>() as UISprite;
+		UISprite icon = t.FindChild("Panel/UnlockIcon").GetComponent<UISprite>();
 		// None and unlisted types leave the sprite unchanged; None also hides the icon below.
 		switch (unlockVehicle)
         {
@@ -220,12 +220,12 @@ public class Mission : MonoBehaviour {
         GameManager.ResetTweenScale(t, "Panel/OkButton");
         GameManager.ResetTweenScale(t, "Panel/ResetButton");
 
-        UILabel taskCount = t.FindChild("Panel/Task").GetComponent<UILabel>() as UILabel;
+        UILabel taskCount = t.FindChild("Panel/Task").GetComponent<UILabel>();
         // The format gets the 1-based task number and the total, e.g. 2 and 3.
         taskCount.text = string.Format(StringTable.GetString("Task"), activeTaskNumber, tasks.Count);
-        UILabel title = t.FindChild("Panel/Title").GetComponent<UILabel>() as UILabel;
+        UILabel title = t.FindChild("Panel/Title").GetComponent<UILabel>();
         title.text = activeTask.title;
-        UILabel label = t.FindChild("Panel/Desc").GetComponent<UILabel>() as UILabel;
+        UILabel label = t.FindChild("Panel/Desc").GetComponent<UILabel>();
         label.text = activeTask.description;
         // The reset button is hidden the first time a task is shown and visible on later displays.
         // StartNextTask clears the flag.
@@ -242,11 +242,11 @@ public class Mission : MonoBehaviour {
         GameManager.ResetTweenScale(t, "Panel/CloseButton");
         t.FindChild("Panel/Unlock").localScale = Vector3.zero;
 
-        UILabel taskLabel = t.FindChild("Panel/Tasks").GetComponent<UILabel>() as UILabel;
+        UILabel taskLabel = t.FindChild("Panel/Tasks").GetComponent<UILabel>();
         taskLabel.text = StringTable.GetString("Task.Label" + (tasks.Count == 1 ? "1" : "N"));
-        UILabel title = t.FindChild("Panel/Title").GetComponent<UILabel>() as UILabel;
+        UILabel title = t.FindChild("Panel/Title").GetComponent<UILabel>();
         title.text = this.title;
-        UILabel label = t.FindChild("Panel/Desc").GetComponent<UILabel>() as UILabel;
+        UILabel label = t.FindChild("Panel/Desc").GetComponent<UILabel>();
         label.text = description;
 
         // The window has labels Task-1 to Task-3. Labels past the task count are hidden, so 2
@@ -255,7 +255,7 @@ public class Mission : MonoBehaviour {
         foreach (Task task in tasks)
         {
             Transform tf = t.FindChild("Panel/Task-" + idx);
-            UILabel taskDesc = tf.GetComponent<UILabel>() as UILabel;
+            UILabel taskDesc = tf.GetComponent<UILabel>();
             taskDesc.text = ":- " + task.title;
             taskDesc.gameObject.SetActive(true);
             ++idx;
@@ -271,7 +271,7 @@ public class Mission : MonoBehaviour {
         if (unlockVehicle != VehicleType.None)
         {
             unlockObject.transform.localScale = Vector3.zero;
-            UISprite icon = t.FindChild("Panel/Unlock/Icon").GetComponent<UISprite>() as UISprite;
+            UISprite icon = t.FindChild("Panel/Unlock/Icon").GetComponent<UISprite>();
             switch (unlockVehicle)
             {
             case VehicleType.Flatbed:

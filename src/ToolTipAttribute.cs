@@ -3,8 +3,6 @@ using System;
 
 /// <summary>
 /// Used for creating a custom attribute to display a tooltip in the inspector
-/// 
-/// Used for creating a custom attribute to display a Range control in the inspector
 /// </summary>
 
 public class ToolTipAttribute : PropertyAttribute {
@@ -16,6 +14,8 @@ public class ToolTipAttribute : PropertyAttribute {
 }
 
 /// <summary>
+/// Used for creating a custom attribute to display a Range control in the inspector
+/// 
 /// Both constructors set the same range; the first one leaves the tooltip as an empty string.
 /// </summary>
 public class RangeAttribute : ToolTipAttribute {
