@@ -26,8 +26,7 @@ public class DirtTask : Task
             dirtObjects.Add(d);
         }
 
-        GameVehicle v = GameManager.FindVehicle(VehicleType.RoadCleaner);
-        roadCleanerVehicle = v.GetComponent<RoadCleaner>() as RoadCleaner;
+        roadCleanerVehicle = GameManager.FindVehicle(VehicleType.RoadCleaner).GetComponent<RoadCleaner>();
     }
 
     // Update is called once per frame
@@ -39,41 +38,41 @@ public class DirtTask : Task
         {
             Vector3 p1 = roadCleanerVehicle.TargetPositionLeft;
             Vector3 p2 = roadCleanerVehicle.TargetPositionRight;
-            foreach (Dirt t in dirtObjects)
+            foreach (Dirt dirt in dirtObjects)
             {
                 // The fade rate falls linearly with squared distance inside 0.75*scale. Example:
                 // scale 2 gives radius 1.5; a brush 0.75 away gives mag 1 - 0.5625/2.25 = 0.75,
                 // which fades 1.875 per second.
-                float radius = t.scale * 0.75f;
+                float radius = dirt.scale * 0.75f;
                 float radiusSqr = radius * radius;
-                if (t.transparency != 0.0f)
+                if (dirt.transparency != 0.0f)
                 {
-                    float mag = 1.0f - (Vector3.SqrMagnitude(p1 - t.position) / radiusSqr);
+                    float mag = 1.0f - (Vector3.SqrMagnitude(p1 - dirt.position) / radiusSqr);
                     if (mag > 0.0f)
                     {
-                        float tr = Mathf.Clamp01(t.transparency - (Time.deltaTime * mag * 2.5f));
-                        t.transparency = tr;
+                        float tr = Mathf.Clamp01(dirt.transparency - (Time.deltaTime * mag * 2.5f));
+                        dirt.transparency = tr;
                         // At 0.3 or below the patch snaps to zero. The zero checks then skip it,
                         // so it is added to readyObjects only once.
                         if (tr <= 0.3f)
                         {
-                            t.transparency = 0.0f;
-                            readyObjects.Add(t);
+                            dirt.transparency = 0.0f;
+                            readyObjects.Add(dirt);
                         }
                     }
                 }
 
-                if (t.transparency != 0.0f)
+                if (dirt.transparency != 0.0f)
                 {
-                    float mag = 1.0f - (Vector3.SqrMagnitude(p2 - t.position) / radiusSqr);
+                    float mag = 1.0f - (Vector3.SqrMagnitude(p2 - dirt.position) / radiusSqr);
                     if (mag > 0.0f)
                     {
-                        float tr = Mathf.Clamp01(t.transparency - (Time.deltaTime * mag * 2.5f));
-                        t.transparency = tr;
+                        float tr = Mathf.Clamp01(dirt.transparency - (Time.deltaTime * mag * 2.5f));
+                        dirt.transparency = tr;
                         if (tr <= 0.3f)
                         {
-                            t.transparency = 0.0f;
-                            readyObjects.Add(t);
+                            dirt.transparency = 0.0f;
+                            readyObjects.Add(dirt);
                         }
                     }
                 }
@@ -93,9 +92,9 @@ public class DirtTask : Task
 
     void OnResetTask()
     {
-        foreach (Dirt t in dirtObjects)
+        foreach (Dirt dirt in dirtObjects)
         {
-            t.Reset();
+            dirt.Reset();
         }
 
         readyObjects.Clear();

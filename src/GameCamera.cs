@@ -22,7 +22,7 @@ public class GameCamera : MonoBehaviour
 	Transform      targetTransform;
 	Vehicle        targetVehicle;
 	float          minVelocity;
-	Transform      camaraTransform;
+	Transform      cameraTransform;
 	
 	float smoothAltitudeVelocity;
 	float smoothAzimuth1Velocity;
@@ -41,7 +41,7 @@ public class GameCamera : MonoBehaviour
 
 	void Start()
 	{
-		camaraTransform = transform;
+		cameraTransform = transform;
 
 		cameraAltitude = 0.0f;
 
@@ -59,10 +59,10 @@ public class GameCamera : MonoBehaviour
 	{		 
 		if (targetTransform == null) return;		
 
-		Vector3 cameraEulerAngles = targetTransform.eulerAngles;
-		Vector3 cameraPosition    = targetTransform.position;
-		Vector3 cameraUp          = targetTransform.up;
-		Vector3 cameraRight       = targetTransform.right;		
+		Vector3 targetEulerAngles = targetTransform.eulerAngles;
+		Vector3 targetPosition    = targetTransform.position;
+		Vector3 targetUp          = targetTransform.up;
+		Vector3 targetRight       = targetTransform.right;		
 
 		cameraZoom = Mathf.SmoothDamp(cameraZoom, targetZoom, ref smoothZoomVelocity, zoomSmoothTime);
 
@@ -88,21 +88,21 @@ public class GameCamera : MonoBehaviour
 		targetAzimuth = azimuth;
 
 		// rotation
-		Vector3 cameraVector = cameraPosition;
-		cameraVector += cameraUp * height;
-		cameraVector += targetTransform.forward * -distance;
+		Vector3 cameraPosition = targetPosition;
+		cameraPosition += targetUp * height;
+		cameraPosition += targetTransform.forward * -distance;
 
 		cameraAzimuth1 = Mathf.SmoothDampAngle(cameraAzimuth1, targetAzimuth, ref smoothAzimuth1Velocity, smoothTime);
-		cameraAzimuth2 = Mathf.SmoothDampAngle(cameraAzimuth2, cameraEulerAngles.y, ref smoothAzimuth2Velocity, smoothTime);		
+		cameraAzimuth2 = Mathf.SmoothDampAngle(cameraAzimuth2, targetEulerAngles.y, ref smoothAzimuth2Velocity, smoothTime);		
 		// Smoothed user azimuth plus the lag of the smoothed vehicle heading, so the view trails
 		// turns of the vehicle.
-		azimuth        = cameraAzimuth1 + cameraAzimuth2 - cameraEulerAngles.y;
+		azimuth        = cameraAzimuth1 + cameraAzimuth2 - targetEulerAngles.y;
 
 		float altitude = Mathf.SmoothDampAngle(cameraAltitude, -targetAltitude, ref smoothAltitudeVelocity, smoothTime);	
-		Vector3 camleraAngles = camaraTransform.eulerAngles;
+		Vector3 cameraAngles = cameraTransform.eulerAngles;
 		// Stops altitude at the 70 and 5 degree camera pitch limits and resets its target 10
 		// degrees back inside the limit.
-		if (camleraAngles.x >= 70.0f)
+		if (cameraAngles.x >= 70.0f)
 		{
             if (altitude > cameraAltitude)
             {
@@ -115,7 +115,7 @@ public class GameCamera : MonoBehaviour
 				cameraAltitude = altitude;
 			}	
 		}
-		else if (camleraAngles.x <= 5.0f)
+		else if (cameraAngles.x <= 5.0f)
 		{
 			if (altitude < cameraAltitude)
 			{
@@ -133,19 +133,19 @@ public class GameCamera : MonoBehaviour
 			cameraAltitude = altitude;
 		}
 		
-		cameraVector = Quaternion.AngleAxis(azimuth, Vector3.up) * 
-		               Quaternion.AngleAxis(altitude, cameraRight) * (cameraVector - cameraPosition); 
-		cameraVector += cameraPosition;					 
+		cameraPosition = Quaternion.AngleAxis(azimuth, Vector3.up) * 
+		               Quaternion.AngleAxis(altitude, targetRight) * (cameraPosition - targetPosition); 
+		cameraPosition += targetPosition;					 
 
-		Vector3 lookAtVector = cameraPosition + cameraUp * lookAtHeight;
+		Vector3 lookAtPosition = targetPosition + targetUp * lookAtHeight;
 
 		// zoom
-		Vector3 direction = cameraVector - lookAtVector;
+		Vector3 direction = cameraPosition - lookAtPosition;
 		direction.Normalize();			
-		cameraVector += direction * cameraZoom;
+		cameraPosition += direction * cameraZoom;
 
-		camaraTransform.position = cameraVector;
-		camaraTransform.LookAt(lookAtVector, Vector3.up);
+		cameraTransform.position = cameraPosition;
+		cameraTransform.LookAt(lookAtPosition, Vector3.up);
 
 		// Set to 0 only when the target changes within the same vehicle; blends from the old
 		// camera pose over 1 second.
@@ -154,8 +154,8 @@ public class GameCamera : MonoBehaviour
             interpolator = Mathf.Clamp01(interpolator + Time.deltaTime * 1.0f);
             float t = Mathf.SmoothStep(0.0f, 1.0f, interpolator);
 
-            camaraTransform.position = Vector3.Lerp(sourcePosition, camaraTransform.position, t); 
-            camaraTransform.rotation = Quaternion.Slerp(sourceRotation, camaraTransform.rotation, t); 		
+            cameraTransform.position = Vector3.Lerp(sourcePosition, cameraTransform.position, t); 
+            cameraTransform.rotation = Quaternion.Slerp(sourceRotation, cameraTransform.rotation, t); 		
 		}
 	}
 
@@ -199,12 +199,12 @@ public class GameCamera : MonoBehaviour
 		targetObject = obj;
 		targetTransform = objTransform;
 	
-		VehicleCamera vehicaleCamera = targetObject.GetComponent<VehicleCamera>();
-        if (vehicaleCamera != null) 
+		VehicleCamera vehicleCamera = targetObject.GetComponent<VehicleCamera>();
+        if (vehicleCamera != null) 
 		{
-            distance = vehicaleCamera.distance;
-            height = vehicaleCamera.height;
-            lookAtHeight = vehicaleCamera.lookAtHeight;
+            distance = vehicleCamera.distance;
+            height = vehicleCamera.height;
+            lookAtHeight = vehicleCamera.lookAtHeight;
 		}
 
         Vehicle vehicle = null;
@@ -223,8 +223,8 @@ public class GameCamera : MonoBehaviour
 
         if (targetVehicle != null && targetVehicle == vehicle) 
 		{			
-	        sourcePosition = camaraTransform.position;			
-	        sourceRotation = camaraTransform.rotation;		
+	        sourcePosition = cameraTransform.position;			
+	        sourceRotation = cameraTransform.rotation;		
 	         
 			interpolator  = 0.0f;
 		}

@@ -28,7 +28,7 @@ public class GarbageTask : Task
 
             foreach (Transform g in group)
             {
-                GarbageContainer c = g.GetComponent<GarbageContainer>() as GarbageContainer;
+                GarbageContainer c = g.GetComponent<GarbageContainer>();
 				c.garbageTask = this;
                 c.Store();
 
@@ -105,19 +105,19 @@ public class GarbageTask : Task
     {
         List<GarbageContainer> cl = garbageList[garbageIndex];
 
-        bool b = true;
+        bool groupReady = true;
         foreach(GarbageContainer c in cl)
         {
             if (!c.readyFlag)
             {
-                b = false;
+                groupReady = false;
                 break;
             }
         }
 
         // Advances only once every container of the current group is ready. Example: with 3
         // groups, finishing group 0 moves to group 1 and shows garbageInfos[0].
-        if (b)
+        if (groupReady)
         {
             if (garbageGroups.Count - 1 == garbageIndex)
             {

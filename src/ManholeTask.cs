@@ -19,8 +19,7 @@ public class ManholeTask : Task
             c.manholeTask = this;
         }
 
-        GameVehicle v = GameManager.FindVehicle(VehicleType.Flusher);
-        flusherVehicle = v.GetComponent<Flusher>() as Flusher;
+        flusherVehicle = GameManager.FindVehicle(VehicleType.Flusher).GetComponent<Flusher>();
     }
 
     /// <summary>
@@ -110,33 +109,33 @@ public class ManholeTask : Task
     /// </summary>
     public void HandleReadyCanal(Canal canal)
     {
-        bool flag = false;
+        bool isNewTarget = false;
         int idx = 0;
 
         foreach(Canal c in targetCanals)
         {
             if (c == canal)
             {
-                flag = true;
+                isNewTarget = true;
                 break;
             }
 
             ++idx;
         }
 
-        if (flag)
+        if (isNewTarget)
         {
-            // already proceed?
+            // already reported?
             foreach(Canal c in readyCanals)
             {
                 if (c == canal)
                 {
-                    flag = false;
+                    isNewTarget = false;
                     break;
                 }
             }
 
-            if (flag)
+            if (isNewTarget)
             {
                 readyCanals.Add(canal);
 

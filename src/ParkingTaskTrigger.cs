@@ -12,7 +12,7 @@ public class ParkingTaskTrigger : MonoBehaviour {
 
 	private bool		parkingCheckFlag	= false;
 	private Vehicle		parkingVehicle		= null;
-	private float		parkingTime			= 0.0f;
+	private float		parkingStartTime	= 0.0f;
 
 	void Awake() {
 		EnableTrigger( false );
@@ -36,18 +36,18 @@ public class ParkingTaskTrigger : MonoBehaviour {
 				// A nonzero parkingTime on the task means a timed park: the first still poll locks
 				// driving and starts the clock.
 				if( parkingTask.parkingTime != 0.0f ) {
-					if( parkingTime == 0.0f ) {
+					if( parkingStartTime == 0.0f ) {
 						parkingVehicle.driveLocked = true;
 						GameManager.ShowInfoMessage( StringTable.GetString( parkingTask.parkingInfo ), 10.0f );
 
-						parkingTime = Time.time;
+						parkingStartTime = Time.time;
 					}
 					else {
 						// Time is measured from the first still poll, so with a 2 second poll and
 						// parkingTime 5 success lands on the third later poll, about 6 seconds in.
-						float t = Time.time - parkingTime;
+						float elapsed = Time.time - parkingStartTime;
 
-						if( t >= parkingTask.parkingTime ) {
+						if( elapsed >= parkingTask.parkingTime ) {
 							parkingVehicle.driveLocked = false;
 							parkingTask.SetSuccessed();
 
@@ -78,7 +78,7 @@ public class ParkingTaskTrigger : MonoBehaviour {
 				GameManager.ShowInfoMessage( StringTable.GetString( "Task.StopVehicle" ), 10.0f );
 
 				// Any movement restarts the timed park from zero.
-				parkingTime = 0.0f;
+				parkingStartTime = 0.0f;
 			}
 		}
 	}
@@ -100,7 +100,7 @@ public class ParkingTaskTrigger : MonoBehaviour {
 						GameManager.ShowInfoMessage( StringTable.GetString( "Task.StopVehicle" ), 10.0f );
 
 						parkingVehicle = v.GetComponent<Vehicle>();
-						parkingTime    = 0.0f;
+						parkingStartTime = 0.0f;
 						parkingCheckFlag = true;
 
 						StartCoroutine( "CheckParking" );
@@ -151,6 +151,6 @@ public class ParkingTaskTrigger : MonoBehaviour {
 			parkingVehicle = null;
 		}
 
-		parkingTime = 0.0f;
+		parkingStartTime = 0.0f;
 	}
 }

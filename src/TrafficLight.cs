@@ -85,13 +85,13 @@ public class TrafficLight : MonoBehaviour {
 		
 		PathManager pathManager = GameManager.GetPathManager();
 		foreach (string pathName in trafficPathAList) {
-			Path Path = pathManager.FindPath(pathName);
-			lightDataA.paths.Add(Path);
+			Path path = pathManager.FindPath(pathName);
+			lightDataA.paths.Add(path);
 		}
 		
 		foreach (string pathName in trafficPathBList) {
-			Path Path = pathManager.FindPath(pathName);
-			lightDataB.paths.Add(Path);
+			Path path = pathManager.FindPath(pathName);
+			lightDataB.paths.Add(path);
 		}
 		
 		if (initialLightType == LightType.A) {
@@ -162,8 +162,8 @@ public class TrafficLight : MonoBehaviour {
 	}
 	
 	private void SetPathStop(bool stopFlag, ref LightData lightData) {
-		foreach (Path Path in lightData.paths) {
-			Path.stopFlag = stopFlag;
+		foreach (Path path in lightData.paths) {
+			path.stopFlag = stopFlag;
 		}
 	}
 	

@@ -39,10 +39,10 @@ public class TransportTask : Task {
 					if( c.rigidbody.isKinematic ) {
 						available = false;
 
-						Transform vt = c.transform.parent;
+						Transform carrierTransform = c.transform.parent;
 
-						if( vt != null ) {
-							Vehicle v = vt.GetComponent<Vehicle>();
+						if( carrierTransform != null ) {
+							Vehicle v = carrierTransform.GetComponent<Vehicle>();
 
 							if( v != null ) {
 								if( v.absoluteVelocity == 0.0f ) {
@@ -91,16 +91,16 @@ public class TransportTask : Task {
 		// Re-checked on every call, including stays, so cargo that tips after arriving still turns
 		// the outcome into failure.
 		if( readyCargos.Count == cargoObjects.Count ) {
-			bool sucessed = true;
+			bool allStraight = true;
 
 			foreach( Cargo tc in cargoObjects ) {
 				if( tc.straight == false ) {
-					sucessed = false;
+					allStraight = false;
 					break;
 				}
 			}
 
-			if( sucessed ) {
+			if( allStraight ) {
 				SetSuccessed();
 			}
 			else {
