@@ -136,23 +136,23 @@ public class Flatbed : GameVehicle
     /// </summary>
     private void HandleCollision(Collision collision)
     {
-        bool collisionReversedFlag = false;
+        bool coverHit = false;
 
         foreach (ContactPoint contact in collision.contacts)
         {
             if (leftCollider == contact.otherCollider || rightCollider == contact.otherCollider || rearCollider == contact.otherCollider)
             {
-                collisionReversedFlag = true;
+                coverHit = true;
                 break;
             }
             else if (leftCollider == contact.thisCollider || rightCollider == contact.thisCollider || rearCollider == contact.thisCollider)
             {
-                collisionReversedFlag = true;
+                coverHit = true;
                 break;
             }
         }
 
-        if (collisionReversedFlag)
+        if (coverHit)
         {
             // Stores the blocked direction; multiplying by the sign gives a positive speed, so a
             // closing fold reverses to opening.

@@ -68,11 +68,11 @@ public class Flusher : GameVehicle
 
     private float tubeDirection;
     private Transform tube1Transform;
-    private Vector3 tube1nitialPosition;
+    private Vector3 tube1InitialPosition;
     private Vector3 tube1TargetPosition;
     private float tube1Interpolator;
     private Transform tube2Transform;
-    private Vector3 tube2nitialPosition;
+    private Vector3 tube2InitialPosition;
     private Vector3 tube2TargetPosition;
     private float tube2Interpolator;
     private Canal currentCanal;
@@ -106,11 +106,11 @@ public class Flusher : GameVehicle
         moveTargetPosition = moveInitialPosition + new Vector3(-0.55f, 0f, 0f);
 
         tube1Transform = transform.FindChild("Cap/Cap-Attachment/TubeStart/Tube1/Tube2");
-        tube1nitialPosition = tube1Transform.localPosition;
-        tube1TargetPosition = tube1nitialPosition + new Vector3(0f, 0f, -1.1f);
+        tube1InitialPosition = tube1Transform.localPosition;
+        tube1TargetPosition = tube1InitialPosition + new Vector3(0f, 0f, -1.1f);
         tube2Transform = transform.FindChild("Cap/Cap-Attachment/TubeStart/Tube1/Tube2/TubeEnd");
-        tube2nitialPosition = tube2Transform.localPosition;
-        tube2TargetPosition = tube2nitialPosition + new Vector3(0f, 0f, -0.8f);
+        tube2InitialPosition = tube2Transform.localPosition;
+        tube2TargetPosition = tube2InitialPosition + new Vector3(0f, 0f, -0.8f);
 
         Transform collisionTransform = transform.FindChild("Collision");
         Physics.IgnoreCollision(collisionTransform.gameObject.collider, tube2Transform.collider);
@@ -160,8 +160,8 @@ public class Flusher : GameVehicle
             vehicleUI.workUI.SetActive(true);
         }
 
-        float soundFlusherVolume = 0;
-        float soundTubeVolume = 0;
+        float turnSoundVolume = 0;
+        float moveSoundVolume = 0;
 
         // Snapshot of the flags before this frame, used to switch the camera only on a change.
         Flag flags = flusherFlags;
@@ -183,11 +183,11 @@ public class Flusher : GameVehicle
                 turnTransform.localRotation = Quaternion.Lerp(turnInitialRotation, turnTargetRotation, turnInterpolator);
                 if (turnInterpolator == 0f || turnInterpolator == 1f)
                 {
-                    soundFlusherVolume = 0f;
+                    turnSoundVolume = 0f;
                 }
                 else
                 {
-                    soundFlusherVolume = 1f;
+                    turnSoundVolume = 1f;
                 }
 
                 flusherFlags |= Flag.Turn;
@@ -209,11 +209,11 @@ public class Flusher : GameVehicle
                 moveTransform.localPosition = Vector3.Lerp(moveInitialPosition, moveTargetPosition, moveInterpolator);
                 if (moveInterpolator == 0f || moveInterpolator == 1f)
                 {
-                    soundTubeVolume = 0f;
+                    moveSoundVolume = 0f;
                 }
                 else
                 {
-                    soundTubeVolume = 1f;
+                    moveSoundVolume = 1f;
                 }
 
                 flusherFlags |= Flag.Move;
@@ -307,8 +307,8 @@ public class Flusher : GameVehicle
                 }
             }
 
-            tube1Transform.localPosition = Vector3.Lerp(tube1nitialPosition, tube1TargetPosition, tube1Interpolator);
-            tube2Transform.localPosition = Vector3.Lerp(tube2nitialPosition, tube2TargetPosition, tube2Interpolator);
+            tube1Transform.localPosition = Vector3.Lerp(tube1InitialPosition, tube1TargetPosition, tube1Interpolator);
+            tube2Transform.localPosition = Vector3.Lerp(tube2InitialPosition, tube2TargetPosition, tube2Interpolator);
         }
         
         // With both sections in, the Tube flag clears and turn/move controls return.
@@ -379,7 +379,7 @@ public class Flusher : GameVehicle
         if (soundFlusherSource != null)
         {
             // The flusher sound plays while the turn or slide is between its ends.
-            if (soundTubeVolume + soundFlusherVolume == 0f)
+            if (moveSoundVolume + turnSoundVolume == 0f)
             {
                 if (soundFlusherSource.isPlaying)
                 {
@@ -547,8 +547,8 @@ public class Flusher : GameVehicle
 
         turnTransform.localRotation = turnInitialRotation;
         moveTransform.localPosition = moveInitialPosition;
-        tube1Transform.localPosition = tube1nitialPosition;
-        tube2Transform.localPosition = tube2nitialPosition;
+        tube1Transform.localPosition = tube1InitialPosition;
+        tube2Transform.localPosition = tube2InitialPosition;
 
         uiTurnAndMove.SetActive(true);
         uiTube.SetActive(true);

@@ -3,7 +3,7 @@ using UnityEngine;
 public class FlusherAction : MonoBehaviour
 {
     private UITouchCrossSlider crossSlider;
-    private float crosssSliderInverseRange;
+    private float crossSliderInverseRange;
 
     private UITouchSlider slider;
     private float sliderInverseRange;
@@ -16,7 +16,7 @@ public class FlusherAction : MonoBehaviour
         crossSlider = gameObject.GetComponent<UITouchCrossSlider>();
         if (crossSlider != null)
         {
-            crosssSliderInverseRange = 1f / (crossSlider.maxSliderValue - crossSlider.minSliderValue);
+            crossSliderInverseRange = 1f / (crossSlider.maxSliderValue - crossSlider.minSliderValue);
         }
 
         slider = gameObject.GetComponent<UITouchSlider>();
@@ -68,8 +68,8 @@ public class FlusherAction : MonoBehaviour
     void OnValueChange(Vector2 value)
     {
         // Both axes use the min and range of the cross slider; x turns and y moves.
-        float x = Mathf.Clamp((value.x - crossSlider.minSliderValue) * crosssSliderInverseRange * 2f - 1f, -1f, 1f);
-        float y = Mathf.Clamp((value.y - crossSlider.minSliderValue) * crosssSliderInverseRange * 2f - 1f, -1f, 1f);
+        float x = Mathf.Clamp((value.x - crossSlider.minSliderValue) * crossSliderInverseRange * 2f - 1f, -1f, 1f);
+        float y = Mathf.Clamp((value.y - crossSlider.minSliderValue) * crossSliderInverseRange * 2f - 1f, -1f, 1f);
         if (Mathf.Abs(y) < 0.05f)
         {
             y = 0f;

@@ -10,7 +10,7 @@ public class FlusherTube : MonoBehaviour
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
-        if (other.isTrigger && other.CompareTag("Canal"))
+        if (other.isTrigger && other.CompareTag(Tags.Canal))
         {
             Canal canal = other.transform.parent.GetComponent<Canal>();
             flusher.EnterCanal(canal);
@@ -19,7 +19,7 @@ public class FlusherTube : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (other.isTrigger && other.CompareTag("Canal"))
+        if (other.isTrigger && other.CompareTag(Tags.Canal))
         {
             Canal canal = other.transform.parent.GetComponent<Canal>();
             flusher.ExitCanal(canal);

@@ -211,7 +211,7 @@ public class Forklift : GameVehicle
 	void HandleLiftCollision(Collision collision)
 	{
 		// Cargo contacts are ignored so that picking up a load does not block the lift.
-		if (collision.collider.tag == "Cargo") return;
+		if (collision.collider.tag == Tags.Cargo) return;
 	
 		foreach (ContactPoint contact in collision.contacts) 
 		{
@@ -351,7 +351,6 @@ public class Forklift : GameVehicle
 		liftInterpolator       = 0.0f;
 		liftCollisionTimer     = 0.0f;
 		liftCollisionSign      = 0.0f;
-		liftArm1.localPosition = lift1InitialPosition;
 		liftArm1.localPosition = lift1InitialPosition;
 		liftArm2.localPosition = lift2InitialPosition;
 		liftArm3.localPosition = lift3InitialPosition;

@@ -7,7 +7,7 @@ public class ForkliftCargoTrigger : MonoBehaviour
     private void SetCargo(Collider other)
     {
 	    // Keeps the first cargo found; later cargo in the trigger is ignored until it is cleared.
-	    if (forklift.GetCargo() == null && other.tag == "Cargo")
+	    if (forklift.GetCargo() == null && other.tag == Tags.Cargo)
 	    {		
 		    // The Cargo component sits on the parent of the tagged collider.
 		    Cargo cargo = other.transform.parent.GetComponent<Cargo>();
@@ -31,7 +31,7 @@ public class ForkliftCargoTrigger : MonoBehaviour
 	void OnTriggerExit(Collider other)
 	{
 		Cargo cargo = forklift.GetCargo();		
-		if (cargo != null && other.tag == "Cargo")
+		if (cargo != null && other.tag == Tags.Cargo)
 		{			
 			// Clears the cargo only when the collider leaving belongs to the current cargo, not to
 			// some other cargo.

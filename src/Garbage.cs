@@ -370,8 +370,8 @@ public class Garbage : GameVehicle
     bool AttachGarbageContainer(int index, GarbageContainer container)
     {
         if (garbageMode[index] == 0) {  // not working
-            Transform transform = container.transform;
-            Collider collider = transform.collider;
+            Transform containerTransform = container.transform;
+            Collider containerCollider = containerTransform.collider;
             
             // Container and truck are made kinematic so the attached bin does not fight the
             // truck's physics.
@@ -380,21 +380,21 @@ public class Garbage : GameVehicle
             vehicle.SetKinematic(true);
             
             garbageContainers[index] = container;
-            garbageContainerParents[index] = transform.parent;
-            garbageContainerRotations[index] = transform.localRotation;
-            garbageContainerPositions[index] = transform.localPosition;
+            garbageContainerParents[index] = containerTransform.parent;
+            garbageContainerRotations[index] = containerTransform.localRotation;
+            garbageContainerPositions[index] = containerTransform.localPosition;
             
             // ignore collisions with others
             foreach (Collider otherCollider in garbageColliders) {
-			    if (otherCollider != collider) {
-                    Physics.IgnoreCollision(otherCollider, collider, true);
+			    if (otherCollider != containerCollider) {
+                    Physics.IgnoreCollision(otherCollider, containerCollider, true);
                 }
             }
 
             // Bin is snapped to the arm's mount point with no offset.
-            transform.parent = garbageMountTransform[index];
-            transform.localPosition = Vector3.zero;
-            transform.localRotation = Quaternion.identity;
+            containerTransform.parent = garbageMountTransform[index];
+            containerTransform.localPosition = Vector3.zero;
+            containerTransform.localRotation = Quaternion.identity;
             mountTransform[index].localPosition = mountTargetPosition[index];
 
 			vehicle.driveLocked = true;
@@ -415,17 +415,17 @@ public class Garbage : GameVehicle
     {
         bool result = false;
         if (garbageContainers[index] != null) {
-            Transform transform = garbageContainers[index].transform;
-            Collider collider = transform.collider;
+            Transform containerTransform = garbageContainers[index].transform;
+            Collider containerCollider = containerTransform.collider;
             
-            transform.parent = garbageContainerParents[index];
-            transform.localRotation = garbageContainerRotations[index];
-            transform.localPosition = garbageContainerPositions[index];
+            containerTransform.parent = garbageContainerParents[index];
+            containerTransform.localRotation = garbageContainerRotations[index];
+            containerTransform.localPosition = garbageContainerPositions[index];
             
             // restore collisions with others
             foreach (Collider otherCollider in garbageColliders) {
-			    if (otherCollider != collider) {
-                    Physics.IgnoreCollision(otherCollider, collider, false);
+			    if (otherCollider != containerCollider) {
+                    Physics.IgnoreCollision(otherCollider, containerCollider, false);
                 }
             }
 

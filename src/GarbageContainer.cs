@@ -43,10 +43,10 @@ public class GarbageContainer : StorableObject {
         {
             if (!readyFlag)
             {
-                GameVehicle v = GameManager.FindVehicle(VehicleType.Garbage);
+                GameVehicle vehicle = GameManager.FindVehicle(VehicleType.Garbage);
 
-                Garbage vGarbage = v.GetComponent<Garbage>() as Garbage;
-                if (vGarbage.SetGarbageContainer(this))
+                Garbage garbage = vehicle.GetComponent<Garbage>();
+                if (garbage.SetGarbageContainer(this))
                 {
                     GameManager.PlayPickSound();
                 }
@@ -54,10 +54,10 @@ public class GarbageContainer : StorableObject {
             else
             {
                 activeFlag = false;
-                GameVehicle v = GameManager.FindVehicle(VehicleType.Garbage);
+                GameVehicle vehicle = GameManager.FindVehicle(VehicleType.Garbage);
 
-                Garbage vGarbage = v.GetComponent<Garbage>() as Garbage;
-                if (vGarbage.UnsetGarbageContainer(this))
+                Garbage garbage = vehicle.GetComponent<Garbage>();
+                if (garbage.UnsetGarbageContainer(this))
                 {
                     GameManager.PlayPickSound();
                     garbageTask.HandleReadyGarbageContainer(this);

@@ -3,12 +3,12 @@ using UnityEngine;
 public class Manhole : MonoBehaviour
 {
     GameObject canalTrigger;
-    Canal canalObject;
+    Canal canal;
 
     void Start()
     {
         // The parent must have a Canal and a child named "Trigger".
-        canalObject = transform.parent.GetComponent<Canal>() as Canal;
+        canal = transform.parent.GetComponent<Canal>();
         canalTrigger = transform.parent.FindChild("Trigger").gameObject;        
     }
 
@@ -16,14 +16,14 @@ public class Manhole : MonoBehaviour
     {
         // Only the active canal that is not yet ready opens: the cover hides and the flush trigger
         // appears.
-        if (canalObject.activeFlag && !canalObject.readyFlag)
+        if (canal.activeFlag && !canal.readyFlag)
         {
             gameObject.SetActive(false);
             canalTrigger.SetActive(true);
 
-            GameVehicle v = GameManager.FindVehicle(VehicleType.Flusher);
-            Flusher f = v.GetComponent<Flusher>() as Flusher;
-            f.SetCanal(canalObject);
+            GameVehicle vehicle = GameManager.FindVehicle(VehicleType.Flusher);
+            Flusher flusher = vehicle.GetComponent<Flusher>();
+            flusher.SetCanal(canal);
             GameManager.PlayPickSound();
         }
     }
